@@ -4,6 +4,7 @@ using ExifUtils.Exif;
 using ExifUtils.Exif.IO;
 using ExifUtils.Exif.TagValues;
 using Mars.inPhoto.Core.Processors;
+using Mars.inPhoto.PhotoProcessor.Parameters;
 using Mars.inPhoto.PhotoProcessor.Properties;
 using static Mars.inPhoto.Core.Processors.Rotation;
 

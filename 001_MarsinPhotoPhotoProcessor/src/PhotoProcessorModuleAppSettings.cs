@@ -1,5 +1,6 @@
 using System;
 using Mars.Common.Profiles;
+using Mars.inPhoto.PhotoProcessor.Parameters;
 using SettingsProperties = Mars.inPhoto.PhotoProcessor.Properties.Settings;
 using SourceEventArgs = Mars.Common.Tools.EventArgs<string>;
 

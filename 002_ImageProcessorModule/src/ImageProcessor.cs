@@ -7,6 +7,7 @@ using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
 using System.Windows.Forms;
 using System.Drawing;
+using Mars.Common.Processing;
 
 namespace ImageProcessorModule
 {

@@ -66,7 +66,7 @@ namespace Activation.Client
         s = sr.ReadLine();
       }
       // If the response is an error, convert it back into an exception:
-      SendMsg(sw, ReqMessage.ReqMessageType.tpClose, null);
+      SendMsg(sw, ReqMessage.ReqMessageType.BYE, null);
       RespMessage resp = js.Deserialize<RespMessage>(s);
       if (resp.errorMsg != null)
       {
@@ -82,7 +82,7 @@ namespace Activation.Client
       string res = null;
       WithServerDo((sw, sr) =>
       {
-        SendMsg(sw, ReqMessage.ReqMessageType.tpReadPcCode, null);
+        SendMsg(sw, ReqMessage.ReqMessageType.GET_PC_CODE, null);
         res = (string)RecvMsg(sw, sr);
       });
       return res;
@@ -95,7 +95,7 @@ namespace Activation.Client
       ActivationData tmpData = null;
       WithServerDo((sw, sr) =>
          {
-           SendMsg(sw, ReqMessage.ReqMessageType.tpReadActivationData, nAppCode);
+           SendMsg(sw, ReqMessage.ReqMessageType.READ_ACTIVATION_DATA, nAppCode);
            JavaScriptSerializer js = new JavaScriptSerializer();
            object ddd = RecvMsg(sw, sr);
            // The result arrives in the serializer's generic form, so ConvertToType maps it onto
@@ -120,7 +120,7 @@ namespace Activation.Client
           // convert date into UTC timezone:
           tmp.dtInstall = tmp.dtInstall.ToUniversalTime();
           tmp.dtLastRun = tmp.dtLastRun.ToUniversalTime();
-          SendMsg(sw, ReqMessage.ReqMessageType.tpWriteActivationData, new DTWriteActivationData(nAppCode, tmp));
+          SendMsg(sw, ReqMessage.ReqMessageType.WRITE_ACTIVATION_DATA, new DTWriteActivationData(nAppCode, tmp));
           RecvMsg(sw, sr);
         });
     }

@@ -6,10 +6,14 @@ namespace Mars.inPhoto.Core.Processors
     public enum Rotation
     {
         None = 0,
+        Rotation0 = None,
         Rotate90 = 1,
         Rotate180 = 2,
         Rotate270 = 3,
-        Max = Rotate270
+        Max = Rotate270,
+        Rotation90 = Rotate90,
+        Rotation180 = Rotate180,
+        Rotation270 = Rotate270
     }
 
     internal enum RotationDirection

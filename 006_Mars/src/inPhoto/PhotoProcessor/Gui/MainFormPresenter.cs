@@ -18,6 +18,7 @@ using Mars.inPhoto.Core.Services;
 using Mars.inPhoto.Core.UI;
 using Mars.inPhoto.PhotoProcessor.Gui.Browser;
 using Mars.inPhoto.PhotoProcessor.Gui.FolderWatch;
+using Mars.inPhoto.PhotoProcessor.Gui.Options;
 using Mars.inPhoto.PhotoProcessor.Parameters;
 using Mars.inPhoto.PhotoProcessor.Properties;
 using GongSolutions.Shell;
@@ -271,7 +272,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
                 (cmiCaptureToFile = new MenuItemAdapter(MyResources.Main_ProcessToFile, null, (s, e) => CaptureToFile()) { ShortcutKeys = Keys.F5 }),
                 (cmiCaptureToClipboard = new MenuItemAdapter(MyResources.Main_ProcessToClipboard, null, (s, e) => CaptureToClipboard()) { ShortcutKeys = Keys.F6 }),
                 new MenuItemSeparator(),
-                contexMenuActions = new MenuItemAdapter(MyResources.Main_MenuActions),
+                (contexMenuActions = new MenuItemAdapter(MyResources.Main_MenuActions)),
                 new MenuItemSeparator(),
                 (cmiShowProperties = new MenuItemAdapter(MyResources.Main_MenuProperties, null, (s, e) => ShowItemProperties()))
             };

@@ -109,7 +109,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Services
 				                                    filesCount, worker.SuccessCount, worker.FaceNotFoundCount, worker.CanceledCount );
 			}
 
-			MessagingService.Info( msg, disableable: false );
+			MessagingService.Info( msg, cancellable: false );
 		}
 
 		Worker CreateWorker( string[] files, IFileTarget target )

@@ -15,13 +15,13 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Services
 			Paused        = 0x8
 		}
 
-		static readonly ITaskbarList3 taskbarInstance         = (ITaskbarList3)new TaskbarInstance();
 		/// <summary>
 		/// The taskbar progress API exists from Windows 7 (NT 6.1) on; on older systems every call
 		/// does nothing.
 		/// </summary>
 		static readonly bool          taskbarSupported        = Environment.OSVersion.Platform == PlatformID.Win32NT
 																&& !( Environment.OSVersion.Version.CompareTo( new Version( 6, 1 ) ) < 0 );
+		static readonly ITaskbarList3 taskbarInstance         = taskbarSupported ? (ITaskbarList3)new TaskbarInstance() : null;
 
 		public static void SetState( IntPtr windowHandle, TaskbarState taskbarState )
 		{

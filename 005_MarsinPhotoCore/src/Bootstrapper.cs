@@ -1,0 +1,91 @@
+namespace Mars.inPhoto.Core
+{
+    using System;
+    using System.Windows.Forms;
+    using Cli;
+    using CommandLine;
+    using Common;
+    using Common.Exceptions;
+    using Common.Logging;
+    using Messaging;
+    using Messaging.Twain;
+    using Protection;
+    using UI;
+    using Languages = Common.Tools.Languages;
+    using Settings = Properties.Settings;
+
+    /// <summary>
+    /// Starts the window: log, one copy only (a second one hands its command line to the first
+    /// and ends), language, licence, then the main form and its presenter.
+    /// </summary>
+    public class Bootstrapper : IBootstrapper
+    {
+        private readonly ICommandLineService<CommandLineParameters> cmdLine;
+        private readonly ApplicationInformation appInfo;
+        private readonly Lazy<IInphotoMessenger> messenger;
+        private readonly UIOptions uiOptions;
+        private readonly Func<IMainForm> mainFormFactory;
+        private readonly Func<IMainFormPresenter> presenterFactory;
+        private readonly Func<ConsoleApplication> consoleFactory;
+
+        public Bootstrapper(ICommandLineService<CommandLineParameters> cmdLine, ApplicationInformation appInfo,
+            Lazy<IInphotoMessenger> messenger, UIOptions uiOptions, Func<IMainForm> mainFormFactory,
+            Func<IMainFormPresenter> presenterFactory, Func<ConsoleApplication> consoleFactory)
+        {
+            this.cmdLine = cmdLine;
+            this.appInfo = appInfo;
+            this.messenger = messenger;
+            this.uiOptions = uiOptions;
+            this.mainFormFactory = mainFormFactory;
+            this.presenterFactory = presenterFactory;
+            this.consoleFactory = consoleFactory;
+        }
+
+        public void Run()
+        {
+            appInfo.Initialize();
+            Log.Init();
+            Log.InfoFormat("Started: {0} v{1}, command line: {2}", AppInfo.ProductName, AppInfo.Version, cmdLine.CommandLine);
+
+            if (AppInfo.Device != DeviceType.Scanner && messenger.Value.IsSecondaryInstance())
+            {
+                Log.Info("Another copy is running: handing the command line over to it.");
+                messenger.Value.SendCommandLine(cmdLine.Parameters);
+                return;
+            }
+
+            Environment.CurrentDirectory = Application.StartupPath;
+            UnhandledExceptionsHandler.Start(appInfo.ConfigFiles);
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            TwainMessenger.Instance.Start();
+            messenger.Value.Start();
+            try
+            {
+                Languages.LoadList();
+                Languages.SelectedId = string.IsNullOrEmpty(Settings.Default.Language) ? "en" : Settings.Default.Language;
+                ProtectionStatus.AppCode = appInfo.ProtectionCode;
+                ActivationCheck.Verify(cmdLine.CommandLine);
+                AppInfo.SerialNumber = (ProtectionStatus.DemoMode ? "DEMO " : string.Empty) + ActivationCheck.SerialNumber;
+                Log.Info(ProtectionStatus.DemoMode ? "Application copy is unregistered." : "Application copy is activated.");
+
+                if (cmdLine.Parameters.Process && !uiOptions.AllowUIwithCli)
+                {
+                    consoleFactory().Run(cmdLine.Parameters);
+                    return;
+                }
+                var form = mainFormFactory();
+                presenterFactory().SetMainForm(form);
+                Application.Run((Form)form);
+            }
+            finally
+            {
+                messenger.Value.Stop();
+                TwainMessenger.Instance.NotifyTwainClose();
+                TwainMessenger.Instance.Stop();
+                UnhandledExceptionsHandler.Stop();
+                Log.Info("Finished");
+            }
+        }
+    }
+}

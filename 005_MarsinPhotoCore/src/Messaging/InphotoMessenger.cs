@@ -1,0 +1,129 @@
+namespace Mars.inPhoto.Core.Messaging
+{
+    using System;
+    using System.IO;
+    using System.IO.Pipes;
+    using System.Linq;
+    using System.Threading;
+    using Common;
+    using Common.Logging;
+    using CommandLine;
+
+    /// <summary>
+    /// Talks to the first running copy of the program over a named pipe on this machine: the
+    /// first copy listens, later copies ask whether it is the console program or hand it their
+    /// command line. One line goes each way per connection.
+    /// </summary>
+    [ServiceMeta(Shared = true)]
+    internal class InphotoMessenger : IInphotoMessenger
+    {
+        private const string IsCliRequest = "ISCLI";
+        private const string CommandLineRequest = "CMDLINE ";
+        private const int ConnectTimeout = 300;
+
+        private readonly ICommandLineMessageDispatcher dispatcher;
+        private readonly ApplicationInformation appInfo;
+        private Thread listener;
+        private volatile bool running;
+
+        public InphotoMessenger(ICommandLineMessageDispatcher dispatcher, ApplicationInformation appInfo)
+        {
+            this.dispatcher = dispatcher;
+            this.appInfo = appInfo;
+        }
+
+        private string PipeName => "inphoto-" + new string(appInfo.ProductName.Where(char.IsLetterOrDigit).ToArray());
+
+        public bool IsSecondaryInstance() => Request(null) != null;
+
+        public bool RequestIsCli() => Request(IsCliRequest) == bool.TrueString;
+
+        public void SendCommandLine(CommandLineParameters cmdLine)
+        {
+            Request(CommandLineRequest + CommandLineParser.Join(CommandLineParser.ToArguments(cmdLine)));
+        }
+
+        /// <summary>
+        /// Sends one request to the running copy; null when none answers.
+        /// </summary>
+        private string Request(string request)
+        {
+            try
+            {
+                using (var pipe = new NamedPipeClientStream(".", PipeName, PipeDirection.InOut))
+                {
+                    pipe.Connect(ConnectTimeout);
+                    var writer = new StreamWriter(pipe) { AutoFlush = true };
+                    writer.WriteLine(request ?? string.Empty);
+                    return new StreamReader(pipe).ReadLine() ?? string.Empty;
+                }
+            }
+            catch (Exception e) when (e is TimeoutException || e is IOException)
+            {
+                return null;
+            }
+        }
+
+        public void Start()
+        {
+            running = true;
+            listener = new Thread(Listen) { IsBackground = true, Name = "InphotoMessenger" };
+            listener.Start();
+        }
+
+        public void Stop()
+        {
+            running = false;
+            // Wakes the listener from WaitForConnection so it can see the flag.
+            Request(null);
+        }
+
+        private void Listen()
+        {
+            while (running)
+            {
+                try
+                {
+                    using (var pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut, 1))
+                    {
+                        pipe.WaitForConnection();
+                        if (!running) return;
+                        var request = new StreamReader(pipe).ReadLine() ?? string.Empty;
+                        var writer = new StreamWriter(pipe) { AutoFlush = true };
+                        writer.WriteLine(Answer(request));
+                    }
+                }
+                catch (IOException e)
+                {
+                    // Another copy already listens (the folder watcher's console copy runs beside
+                    // the window): this one does not.
+                    Log.WarnFormat("Messenger is not listening: {0}", e.Message);
+                    return;
+                }
+            }
+        }
+
+        private string Answer(string request)
+        {
+            if (request == IsCliRequest) return appInfo.IsCli.ToString();
+            if (request.StartsWith(CommandLineRequest))
+            {
+                var parameters = CommandLineParser.Parse<CommandLineParameters>(CommandLineParser.Split(request.Substring(CommandLineRequest.Length)));
+                ThreadPool.QueueUserWorkItem(_ => Dispatch(parameters));
+            }
+            return "OK";
+        }
+
+        private void Dispatch(CommandLineParameters parameters)
+        {
+            try
+            {
+                dispatcher.Dispatch(new CommandLineMessage(parameters));
+            }
+            catch (Exception e)
+            {
+                Log.ErrorFormat("Can not handle the command line: {0}", e);
+            }
+        }
+    }
+}

@@ -1,0 +1,282 @@
+namespace Mars.inPhoto.Core.UI
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Linq;
+    using System.Reactive.Concurrency;
+    using System.Reactive.Subjects;
+    using System.Windows.Forms;
+    using CaptureDestinations;
+    using CommandLine;
+    using Common.Logging;
+    using Common.Profiles;
+    using Messaging;
+    using Options;
+    using Processing;
+    using Profiles;
+    using Services;
+    using Settings = Properties.Settings;
+
+    /// <summary>
+    /// The main window's behaviour shared by the applications: its life (Starting when the form
+    /// loads, Start and Started when it shows), the menu and buttons an application builds, the
+    /// capture commands, the dialogs of the shared services, and the messages of other copies.
+    /// </summary>
+    [ServiceMeta(Shared = true)]
+    public abstract class CoreMainFormPresenterBase : IMainFormPresenter, IMessageHandler, IUIUpdater, IApplicationStateManager, IService
+    {
+        private readonly List<Tuple<ButtonInfo, Func<Settings, bool>>> dynamicButtons = new List<Tuple<ButtonInfo, Func<Settings, bool>>>();
+
+        protected IMainForm mainForm = null!;
+        protected List<MenuItemAdapter> menuItems = new List<MenuItemAdapter>();
+        protected MenuItemAdapter? miOptions, miProcessingSettings, miCaptureToTwain, miCaptureToFile, miCaptureToClipboard;
+        protected MenuItemAdapter? miAdminLockSettings, miLockOnExit, miAdminPassword, miNewProfile, miUpdateProfile, miProfileManager;
+        protected ButtonInfo? btnCaptureToTwain, btnCaptureToFile, btnCaptureToClipboard, btnProcessingSettings, btnSelectProfile, btnClose;
+        protected readonly BehaviorSubject<bool> isCapturing = new BehaviorSubject<bool>(false);
+        protected IImageSourceConnector imageSourceConnector = null!;
+        protected bool isAutoCaptureMode;
+
+        public IScheduler UIScheduler { get; set; } = null!;
+        public Icon AppIcon { get; set; } = null!;
+        public ICommandLineService<CommandLineParameters> CommandLineService { get; set; } = null!;
+        public Func<bool, string, IImageSourceConnector> ImageSourceConnectorFactory { get; set; } = null!;
+        public ModuleAppSettings[] ModulesSettings { get; set; } = new ModuleAppSettings[0];
+        public Func<IOptionsService> OptionsServiceFactory { get; set; } = null!;
+        public Func<IHelpService> HelpServiceFactory { get; set; } = null!;
+        public Func<IUpdaterService> UpdaterServiceFactory { get; set; } = null!;
+        public Func<IAboutService> AboutServiceFactory { get; set; } = null!;
+        public Func<IAuthorizationService> AuthorizationServiceFactory { get; set; } = null!;
+        public Func<IProfilesUI> ProfilesUIFactory { get; set; } = null!;
+        public Func<FileCaptureDestination> FileDestinationFactory { get; set; } = null!;
+        public Func<ClipboardCaptureDestination> ClipboardDestinationFactory { get; set; } = null!;
+        public Func<TwainCaptureDestination> TwainDestinationFactory { get; set; } = null!;
+
+        protected bool IsTwainMode { get; private set; }
+
+        protected abstract bool IsCaptureEnabled { get; }
+
+        public void SetMainForm(IMainForm form)
+        {
+            mainForm = form;
+            form.Text = Common.AppInfo.ProductName;
+            form.Icon = AppIcon;
+            var parameters = CommandLineService.Parameters;
+            isAutoCaptureMode = parameters.Process;
+            IsTwainMode = parameters.Twain;
+            imageSourceConnector = ImageSourceConnectorFactory(isAutoCaptureMode, parameters.Source);
+
+            form.MainPanel.Controls.Add(CreateMainPanel());
+            BuildMainMenu();
+            CreateButtons();
+
+            form.Load += (s, e) => Starting();
+            form.Shown += (s, e) =>
+            {
+                Start();
+                Started();
+            };
+            form.FormClosing += (s, e) => SaveSettings();
+        }
+
+        #region Application overrides
+
+        protected abstract Control CreateMainPanel();
+        protected abstract void BuildMainMenu();
+        protected abstract List<ButtonInfo> GetButtons();
+        protected abstract void FixCaptureButtonsText();
+        protected abstract void UpdateInterface(bool enable);
+        protected abstract void CaptureImage(ICaptureDestination destination);
+        protected abstract void OnCaptureBefore();
+        protected abstract void OnCaptureAfter();
+        protected abstract void CompactModeChanged();
+
+        protected virtual void Starting()
+        {
+            Log.Info("Main form starting");
+            UpdateDynamicButtons();
+        }
+
+        protected virtual void Start()
+        {
+        }
+
+        protected virtual void Started()
+        {
+            UpdateInterface();
+            Log.Info("Main form started");
+        }
+
+        #endregion
+
+        #region Buttons
+
+        private void CreateButtons()
+        {
+            // Docked to the top, the last added button stands first: add them in reverse.
+            var buttons = GetButtons();
+            foreach (var button in Enumerable.Reverse(buttons))
+            {
+                mainForm.RightPanel.Controls.Add(button.Button);
+            }
+            foreach (var button in buttons)
+            {
+                button.Configure?.Invoke(button);
+            }
+        }
+
+        /// <summary>
+        /// The button is shown while the setting says so; the settings are read again after the
+        /// options dialog.
+        /// </summary>
+        protected void ConfigureDynamicButton(ButtonInfo button, Func<Settings, bool> isVisible)
+        {
+            dynamicButtons.Add(Tuple.Create(button, isVisible));
+            button.Visible = isVisible(Settings.Default);
+        }
+
+        protected void UpdateDynamicButtons()
+        {
+            foreach (var dynamicButton in dynamicButtons)
+            {
+                dynamicButton.Item1.Visible = dynamicButton.Item2(Settings.Default);
+            }
+            FixCaptureButtonsText();
+        }
+
+        #endregion
+
+        #region Interface state
+
+        public void UpdateInterface()
+        {
+            UpdateInterface(!isCapturing.Value);
+        }
+
+        #endregion
+
+        #region Capture
+
+        protected void CaptureToFile() => CaptureImage(FileDestinationFactory());
+
+        protected void CaptureToClipboard() => CaptureImage(ClipboardDestinationFactory());
+
+        protected void CaptureToTwain() => CaptureImage(TwainDestinationFactory());
+
+        /// <summary>
+        /// Started by the TWAIN bridge, results go to it; otherwise to files.
+        /// </summary>
+        protected void CaptureInCurrentMode()
+        {
+            if (IsTwainMode) CaptureToTwain();
+            else CaptureToFile();
+        }
+
+        /// <summary>
+        /// Undoes OnCaptureBefore; an auto-capture run, or a result that asks for it, then closes
+        /// the application.
+        /// </summary>
+        protected virtual void OnCaptureCompleted(CaptureResult result)
+        {
+            OnCaptureAfter();
+            if (isAutoCaptureMode || result == CaptureResult.CloseApp ||
+                (result == CaptureResult.Success && Settings.Default.CloseOnCapture))
+            {
+                ExitApplication();
+            }
+        }
+
+        #endregion
+
+        #region Commands
+
+        protected virtual void OnOptionsClick(object? sender, EventArgs e)
+        {
+            OptionsServiceFactory().Show();
+            UpdateDynamicButtons();
+        }
+
+        protected void ShowProcessingSettings()
+        {
+            if (OptionsServiceFactory().Show())
+            {
+                UpdateDynamicButtons();
+            }
+        }
+
+        protected void OnExitClick(object? sender, EventArgs e) => ExitApplication();
+
+        protected void CloseMainForm() => ExitApplication();
+
+        protected void ToggleLockedMode() => AuthorizationServiceFactory().ToggleLockedMode();
+
+        protected void ToggleBlockOnExit() => AuthorizationServiceFactory().ToggleLockOnExit();
+
+        protected void ChangePassword() => AuthorizationServiceFactory().ChangePassword();
+
+        protected void NewProfile() => ProfilesUIFactory().NewProfile();
+
+        protected void UpdateProfile() => ProfilesUIFactory().ShowUpdateProfile();
+
+        protected void ShowProfileManager() => ProfilesUIFactory().ShowManager();
+
+        protected void ShowSelectProfileMenu()
+        {
+            var button = btnSelectProfile!.Button;
+            ProfilesUIFactory().ShowSelectProfileMenu(button.PointToScreen(new Point(0, button.Height)));
+        }
+
+        /// <summary>
+        /// Closes the main window, which ends the application; settings are saved on the way.
+        /// </summary>
+        protected void ExitApplication()
+        {
+            Log.Info("Exiting application");
+            mainForm.Close();
+        }
+
+        public void Exit() => ExitApplication();
+
+        private void SaveSettings()
+        {
+            foreach (var module in ModulesSettings)
+            {
+                module.ModuleSettings.Save();
+            }
+            Settings.Default.Save();
+        }
+
+        #endregion
+
+        #region Messages of other copies
+
+        public void Activate() => OnUIThread(() =>
+        {
+            var form = (Form)mainForm;
+            form.Show();
+            if (form.WindowState == FormWindowState.Minimized) form.WindowState = FormWindowState.Normal;
+            form.Activate();
+            form.BringToFront();
+        });
+
+        public virtual void Capture(string source) => throw new NotImplementedException("G20: processing a source handed over by another copy");
+
+        public void Shutdown() => OnUIThread(ExitApplication);
+
+        public void SetTwainMode() => OnUIThread(() =>
+        {
+            IsTwainMode = true;
+            UpdateInterface();
+        });
+
+        public void SetCompactMode(bool isCompactMode) => OnUIThread(() =>
+        {
+            mainForm.SetCompactMode(isCompactMode);
+            CompactModeChanged();
+        });
+
+        private void OnUIThread(Action action) => UIScheduler.Schedule(action);
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Mars.Common.FormState
+{
+    /// <summary>
+    /// A form whose place and state are kept between runs.
+    /// </summary>
+    public interface ISaveableForm : IWin32Window
+    {
+        Rectangle DesktopBounds { get; set; }
+        FormWindowState WindowState { get; set; }
+    }
+}
