@@ -78,6 +78,11 @@ namespace Mars.inPhoto.Core
                 presenterFactory().SetMainForm(form);
                 Application.Run((Form)form);
             }
+            catch (Exception e)
+            {
+                Log.ErrorFormat("FATAL ERROR: {0}", e);
+                throw;
+            }
             finally
             {
                 messenger.Value.Stop();

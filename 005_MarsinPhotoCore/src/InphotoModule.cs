@@ -7,6 +7,7 @@ namespace Mars.inPhoto.Core
     using System.Windows.Forms;
     using Autofac;
     using Autofac.Builder;
+    using Autofac.Core;
     using Cli;
     using CommandLine;
     using Common;
@@ -33,7 +34,7 @@ namespace Mars.inPhoto.Core
             builder.RegisterInstance(applicationInformation);
             builder.RegisterGeneric(typeof(CommandLineService<>)).As(typeof(ICommandLineService<>)).SingleInstance();
             builder.RegisterType<TCameraList>().As<ICameraList>().SingleInstance();
-            builder.RegisterType<TController>().As<IApplicationController>().AsSelf().SingleInstance().PropertiesAutowired();
+            builder.RegisterType<TController>().As<IApplicationController>().AsSelf().SingleInstance().PropertiesAutowired(OwnProperties);
             builder.Register(c => CreateUIScheduler()).As<IScheduler>().SingleInstance();
 
             RegisterAssemblyServices(builder, typeof(IService).Assembly);
@@ -43,6 +44,10 @@ namespace Mars.inPhoto.Core
             if (applicationInformation.IsCli)
             {
                 console.As<IApplicationStateManager>();
+            }
+            else
+            {
+                builder.Register(c => (Form)c.Resolve<UI.IMainForm>()).As<Form>();
             }
         }
 
@@ -70,7 +75,7 @@ namespace Mars.inPhoto.Core
                 var key = type.GetCustomAttribute<ServiceKeyAttribute>();
                 if (key != null)
                 {
-                    builder.RegisterType(type).Keyed(key.Key, key.Service).PropertiesAutowired();
+                    builder.RegisterType(type).Keyed(key.Key, key.Service).PropertiesAutowired(OwnProperties);
                     continue;
                 }
 
@@ -78,18 +83,25 @@ namespace Mars.inPhoto.Core
                                 .Concat(type.GetInterfaces().SelectMany(i => i.GetCustomAttributes<ServiceMetaAttribute>(false)))
                                 .ToList();
                 var registration = builder.RegisterType(type)
-                                          .As(type.GetInterfaces().Where(IsOwnInterface).ToArray())
-                                          .PropertiesAutowired();
+                                          .As(type.GetInterfaces().Where(IsOwnType).ToArray())
+                                          .PropertiesAutowired(OwnProperties);
                 if (metas.Any(m => m.RegisterSelf)) registration.AsSelf();
                 if (metas.Any(m => m.Shared)) registration.SingleInstance();
             }
         }
 
-        private static bool IsOwnInterface(Type type)
+        private static bool IsOwnType(Type type)
         {
             var name = type.Assembly.GetName().Name;
             return name != "mscorlib" && !name.StartsWith("System");
         }
+
+        /// <summary>
+        /// Services get the properties their own classes declare, never those of the framework
+        /// (a form's Owner, say).
+        /// </summary>
+        private static readonly IPropertySelector OwnProperties =
+            new DelegatePropertySelector((property, instance) => IsOwnType(property.DeclaringType) && property.CanWrite);
 
         /// <summary>
         /// Registers the options pages of the assembly; the options dialog shows them.

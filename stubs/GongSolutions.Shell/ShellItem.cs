@@ -83,7 +83,8 @@ namespace GongSolutions.Shell
         {
             get
             {
-                var parent = Path.GetDirectoryName(FileSystemPath.TrimEnd(Path.DirectorySeparatorChar));
+                var trimmed = FileSystemPath.TrimEnd(Path.DirectorySeparatorChar);
+                var parent = trimmed.Length == 0 ? null : Path.GetDirectoryName(trimmed);
                 return string.IsNullOrEmpty(parent) ? null : new ShellItem(parent);
             }
         }
@@ -113,7 +114,7 @@ namespace GongSolutions.Shell
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
-        public override string ToString() => new Uri(FileSystemPath).AbsoluteUri;
+        public override string ToString() => new Uri(new Uri("file:///"), FileSystemPath).AbsoluteUri;
 
         public override bool Equals(object obj) => obj is ShellItem other && other.FileSystemPath == FileSystemPath;
 

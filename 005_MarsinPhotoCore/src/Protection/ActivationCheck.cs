@@ -1,6 +1,7 @@
 namespace Mars.inPhoto.Core.Protection
 {
     using System;
+    using System.Threading.Tasks;
     using Activation.Client;
     using Activation.Shared;
     using Common.Logging;
@@ -19,18 +20,27 @@ namespace Mars.inPhoto.Core.Protection
     /// </summary>
     public static class ActivationCheck
     {
+        private static readonly TimeSpan ServiceTimeout = TimeSpan.FromSeconds(3);
+
         public static string SerialNumber { get; private set; } = string.Empty;
 
         public static bool Verify(string commandLine)
         {
-            ActivationData data;
+            ActivationData data = null;
+            // The client waits for the service's pipe without end: a service that does not
+            // answer in time leaves the copy in demo mode.
+            var read = Task.Run(() => new ServiceObject().ReadActivationData(ProtectionStatus.AppCode, out data));
             try
             {
-                new ServiceObject().ReadActivationData(ProtectionStatus.AppCode, out data);
+                if (!read.Wait(ServiceTimeout))
+                {
+                    Log.Warn("Activation service is not answering.");
+                    return false;
+                }
             }
-            catch (Exception e)
+            catch (AggregateException e)
             {
-                Log.WarnFormat("Activation data is not available: {0}", e.Message);
+                Log.WarnFormat("Activation data is not available: {0}", e.InnerException?.Message);
                 return false;
             }
 

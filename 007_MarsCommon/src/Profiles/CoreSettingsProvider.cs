@@ -54,9 +54,12 @@ namespace Mars.Common.Profiles
             lock (sync)
             {
                 var stored = Load(FileName);
+                // Only changed values are written: the others keep what the file or the default says.
                 foreach (SettingsPropertyValue value in collection)
                 {
-                    stored[value.Name] = value.SerializedValue as string ?? string.Empty;
+                    if (!value.IsDirty) continue;
+                    if (value.SerializedValue is string serialized) stored[value.Name] = serialized;
+                    else stored.Remove(value.Name);
                 }
                 Store(FileName, stored);
             }

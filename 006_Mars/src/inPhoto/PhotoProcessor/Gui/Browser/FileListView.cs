@@ -15,6 +15,21 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
             this.DoubleBuffered = true;
         }
 
+        /// <summary>
+        /// Mono's list view refuses to clear the items of a virtual list; emptying the virtual
+        /// list does the same.
+        /// </summary>
+        public new void Clear()
+        {
+            if (!this.VirtualMode)
+            {
+                base.Clear();
+                return;
+            }
+            this.Columns.Clear();
+            this.VirtualListSize = 0;
+        }
+
         protected override void OnKeyUp(KeyEventArgs e)
         {
             base.OnKeyUp(e);

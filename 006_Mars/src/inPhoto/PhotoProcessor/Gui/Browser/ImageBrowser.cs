@@ -445,10 +445,11 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
 
         private void FileViewKeyPress(object sender, KeyPressEventArgs e)
         {
-            // Characters that cannot be part of a file name do not start a name search. Any other
-            // key moves the typed character into the file-name box to begin autocomplete.
+            // Characters that cannot be part of a file name, and control keys such as Backspace
+            // (which Linux allows in names), do not start a name search. Any other key moves the
+            // typed character into the file-name box to begin autocomplete.
             var invalidChars = System.IO.Path.GetInvalidFileNameChars().Concat(System.IO.Path.GetInvalidPathChars());
-            if (invalidChars.Contains(e.KeyChar)) return;
+            if (char.IsControl(e.KeyChar) || invalidChars.Contains(e.KeyChar)) return;
 
             cmbFileName.Text = e.KeyChar.ToString();
             cmbFileName.Focus();
