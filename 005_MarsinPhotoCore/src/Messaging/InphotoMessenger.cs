@@ -64,42 +64,65 @@ namespace Mars.inPhoto.Core.Messaging
             }
         }
 
+        /// <summary>
+        /// Listens from the moment it returns; where another copy already listens (the folder
+        /// watcher's console copy runs beside the window), this one does not.
+        /// </summary>
         public void Start()
         {
+            NamedPipeServerStream pipe;
+            try
+            {
+                pipe = CreateServer();
+            }
+            catch (IOException e)
+            {
+                Log.WarnFormat("Messenger is not listening: {0}", e.Message);
+                return;
+            }
             running = true;
-            listener = new Thread(Listen) { IsBackground = true, Name = "InphotoMessenger" };
+            listener = new Thread(() => Listen(pipe)) { IsBackground = true, Name = "InphotoMessenger" };
             listener.Start();
         }
 
         public void Stop()
         {
+            if (!running) return;
             running = false;
             // Wakes the listener from WaitForConnection so it can see the flag.
             Request(null);
         }
 
-        private void Listen()
+        private NamedPipeServerStream CreateServer() =>
+            new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
+
+        private void Listen(NamedPipeServerStream pipe)
         {
-            while (running)
+            try
             {
-                try
+                while (true)
                 {
-                    using (var pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut, 1))
+                    pipe.WaitForConnection();
+                    if (!running)
                     {
-                        pipe.WaitForConnection();
-                        if (!running) return;
-                        var request = new StreamReader(pipe).ReadLine() ?? string.Empty;
-                        var writer = new StreamWriter(pipe) { AutoFlush = true };
+                        pipe.Dispose();
+                        return;
+                    }
+                    // The next instance listens before this one closes, so a copy that connects
+                    // meanwhile is not dropped.
+                    var connected = pipe;
+                    pipe = CreateServer();
+                    using (connected)
+                    {
+                        var request = new StreamReader(connected).ReadLine() ?? string.Empty;
+                        var writer = new StreamWriter(connected) { AutoFlush = true };
                         writer.WriteLine(Answer(request));
                     }
                 }
-                catch (IOException e)
-                {
-                    // Another copy already listens (the folder watcher's console copy runs beside
-                    // the window): this one does not.
-                    Log.WarnFormat("Messenger is not listening: {0}", e.Message);
-                    return;
-                }
+            }
+            catch (IOException e)
+            {
+                Log.WarnFormat("Messenger stopped listening: {0}", e.Message);
             }
         }
 
