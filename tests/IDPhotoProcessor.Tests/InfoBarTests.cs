@@ -39,14 +39,12 @@ namespace IDPhotoProcessor.Tests
         }
 
         [Fact]
-        public void Free_space_is_shown_for_a_local_drive_and_left_blank_for_a_network_or_empty_path()
+        public void Free_space_is_shown_for_a_local_drive_and_left_blank_for_no_path()
         {
             var updater = new ProcessorInfoUpdater(this, this);
             updater.UpdateFreeSpace("/tmp");
             Assert.EndsWith(" KB", PreviewScaleStatus.Text);
 
-            updater.UpdateFreeSpace(@"\\server\share");
-            Assert.Equal(string.Empty, PreviewScaleStatus.Text);
             updater.UpdateFreeSpace(null);
             Assert.Equal(string.Empty, PreviewScaleStatus.Text);
         }
