@@ -153,7 +153,6 @@ namespace Emgu.CV
             using (var grey = new Mat())
             {
                 Cv2.CvtColor(Region, grey, ColorConversionCodes.BGR2GRAY);
-                Cv2.EqualizeHist(grey, grey);
                 var found = haar.Classifier.DetectMultiScale(grey, scaleFactor, minNeighbors, (HaarDetectionTypes)(int)flag,
                     new OpenCvSharp.Size(minSize.Width, minSize.Height));
                 var result = new MCvAvgComp[found.Length];
