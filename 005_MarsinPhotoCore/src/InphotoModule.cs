@@ -101,7 +101,7 @@ namespace Mars.inPhoto.Core
         /// (a form's Owner, say).
         /// </summary>
         private static readonly IPropertySelector OwnProperties =
-            new DelegatePropertySelector((property, instance) => IsOwnType(property.DeclaringType) && property.CanWrite);
+            new DelegatePropertySelector((property, instance) => IsOwnType(property.DeclaringType) && property.SetMethod?.IsPublic == true);
 
         /// <summary>
         /// Registers the options pages of the assembly; the options dialog shows them.

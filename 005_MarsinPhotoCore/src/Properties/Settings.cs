@@ -253,6 +253,50 @@ namespace Mars.inPhoto.Core.Properties {
                 this["Profile"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string AdminPassword {
+            get {
+                return ((string)(this["AdminPassword"]));
+            }
+            set {
+                this["AdminPassword"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool LockedMode {
+            get {
+                return ((bool)(this["LockedMode"]));
+            }
+            set {
+                this["LockedMode"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool LockOnExit {
+            get {
+                return ((bool)(this["LockOnExit"]));
+            }
+            set {
+                this["LockOnExit"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.SettingsSerializeAsAttribute(global::System.Configuration.SettingsSerializeAs.Xml)]
+        public global::Mars.inPhoto.Core.Services.ExternalTool[] ExternalTools {
+            get {
+                return ((global::Mars.inPhoto.Core.Services.ExternalTool[])(this["ExternalTools"]));
+            }
+            set {
+                this["ExternalTools"] = value;
+            }
+        }
     }
     
     /// <summary>

@@ -5,6 +5,7 @@ namespace Mars.inPhoto.Core.UI
     using System.Drawing;
     using System.Linq;
     using System.Reactive.Concurrency;
+    using System.Reactive.Linq;
     using System.Reactive.Subjects;
     using System.Windows.Forms;
     using CaptureDestinations;
@@ -68,15 +69,23 @@ namespace Mars.inPhoto.Core.UI
 
             form.MainPanel.Controls.Add(CreateMainPanel());
             BuildMainMenu();
+            AddAdminItems();
             CreateButtons();
 
+            var auth = AuthorizationServiceFactory();
+            auth.LockedModeChanged.Subscribe(locked => UpdateInterface());
+            auth.LockOnExitChanged.Subscribe(lockOnExit => miLockOnExit!.Checked = lockOnExit);
             form.Load += (s, e) => Starting();
             form.Shown += (s, e) =>
             {
                 Start();
                 Started();
             };
-            form.FormClosing += (s, e) => SaveSettings();
+            form.FormClosing += (s, e) =>
+            {
+                AuthorizationServiceFactory().HandleApplicationExit();
+                SaveSettings();
+            };
         }
 
         #region Application overrides
@@ -108,6 +117,21 @@ namespace Mars.inPhoto.Core.UI
         }
 
         #endregion
+
+        /// <summary>
+        /// The lock and password items the application made go first in its Admin menu.
+        /// </summary>
+        private void AddAdminItems()
+        {
+            var admin = menuItems.FirstOrDefault(m => m.GetToolStripItem().Text == Properties.Resources.Main_MenuAdmin);
+            if (admin == null) return;
+            var items = new[] { miAdminLockSettings, miLockOnExit, miAdminPassword }.Where(i => i != null).ToList();
+            if (items.Count > 0 && admin.Items.Count > 0) items.Add(new MenuItemSeparator());
+            for (var i = 0; i < items.Count; i++)
+            {
+                admin.Items.Insert(i, items[i]);
+            }
+        }
 
         #region Buttons
 
@@ -148,9 +172,26 @@ namespace Mars.inPhoto.Core.UI
 
         #region Interface state
 
+        /// <summary>
+        /// Enables what may run now; in locked mode the settings commands stay disabled.
+        /// </summary>
         public void UpdateInterface()
         {
             UpdateInterface(!isCapturing.Value);
+            var locked = AuthorizationServiceFactory().LockedMode;
+            if (locked)
+            {
+                foreach (var item in new[] { miOptions, miProcessingSettings, miNewProfile, miUpdateProfile, miProfileManager })
+                {
+                    if (item != null) item.Enabled = false;
+                }
+                foreach (var button in new[] { btnProcessingSettings, btnSelectProfile })
+                {
+                    if (button != null) button.Enabled = false;
+                }
+            }
+            if (miAdminLockSettings != null) miAdminLockSettings.Checked = locked;
+            mainForm.SetLocked(locked);
         }
 
         #endregion

@@ -26,6 +26,10 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
 			builder.Register(c => new Func<bool, string, IImageSourceConnector>(new FileSourceConnectorFactory(c.Resolve<IComponentContext>()).Create))
 				   .AsSelf();
 
+			// The processing types; processing uses the one the settings name.
+			builder.RegisterAssemblyTypes(typeof(ImageProcessorModule.IDImageProcessing).Assembly).As<Mars.Common.Processing.IImageProcessorService>();
+			builder.Register(c => ImageProcessingSelector.Create(c.Resolve<IComponentContext>())).SingleInstance();
+
 			RegisterOptionsPages(builder, GetType().Assembly);
 			RegisterAssemblyServices(builder, typeof(ApplicationController).Assembly);
 
