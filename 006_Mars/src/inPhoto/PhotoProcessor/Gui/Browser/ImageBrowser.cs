@@ -186,7 +186,8 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
         private void fileView_DragOver(object sender, DragEventArgs e)
         {
             const int shiftModifier = 4;
-            var isSifted = (shiftModifier & e.KeyState) == shiftModifier;
+            // Mono's drag events leave Shift out of KeyState: the keyboard's state tells it.
+            var isSifted = (shiftModifier & e.KeyState) == shiftModifier || (ModifierKeys & Keys.Shift) == Keys.Shift;
             e.Effect = isSifted ? DragDropEffects.Move : DragDropEffects.Copy;
         }
 
