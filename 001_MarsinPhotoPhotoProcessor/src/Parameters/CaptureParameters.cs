@@ -29,11 +29,12 @@ namespace Mars.inPhoto.PhotoProcessor.Parameters {
         public abstract void Prepare(IEnumerable<string> items);
 
         /// <summary>
-        /// Nothing to process is an error the user is told of.
+        /// Starts invalid, for the parameters to decide; nothing to process is an error the user
+        /// is told of.
         /// </summary>
         protected virtual void Validate() {
-            IsValid = Files.Length > 0;
-            if (!IsValid) {
+            IsValid = false;
+            if (Files.Length == 0) {
                 MessagingService.Exclamation(Core.Properties.Resources.CaptureParameters_NothingSelected);
             }
         }

@@ -33,5 +33,11 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Parameters
 			var sourceFolder = Directory.Exists( first ) ? first : Path.GetDirectoryName( first );
 			Target = targetFactory( SettingsUtils.GetDestinationDirectory( sourceFolder ) );
 		}
+
+		protected override void Validate()
+		{
+			base.Validate();
+			IsValid = Files.Length > 0;
+		}
 	}
 }

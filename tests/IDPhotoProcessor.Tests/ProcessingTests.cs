@@ -1,0 +1,226 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reactive.Concurrency;
+using System.Windows.Forms;
+using Mars.Common.Processing;
+using Mars.Common.Tools;
+using Mars.inPhoto.Core;
+using Mars.inPhoto.Core.Processing;
+using ImageFormatConverter = Mars.inPhoto.Core.Processing.ImageFormatConverter;
+using Mars.inPhoto.Core.Services;
+using Mars.inPhoto.PhotoProcessor;
+using Mars.inPhoto.PhotoProcessor.Gui.Browser;
+using Mars.inPhoto.PhotoProcessor.Gui.Parameters;
+using Mars.inPhoto.PhotoProcessor.Gui.Services;
+using Orientation = Mars.inPhoto.PhotoProcessor.Parameters.Orientation;
+using Mars.inPhoto.PhotoProcessor.Services;
+using Mars.inPhoto.PhotoProcessor.Targets;
+using Xunit;
+using Application = Mars.inPhoto.PhotoProcessor.Gui.Application;
+using CoreSettings = Mars.inPhoto.Core.Properties.Settings;
+using GuiSettings = Mars.inPhoto.PhotoProcessor.Gui.Properties.Settings;
+using Settings = Mars.inPhoto.PhotoProcessor.Properties.Settings;
+
+namespace IDPhotoProcessor.Tests
+{
+    public class ProcessingTests : IMessagingService, IImageProcessor
+    {
+        private readonly System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+        private bool answer;
+
+        public ProcessingTests()
+        {
+            TestEnvironment.Init();
+            Settings.Default.Reset();
+            Settings.Default.ExtensionsFilter = null;
+            ImageProcessorModule.Properties.Settings.Default.Reset();
+        }
+
+        [Fact]
+        public void File_button_processes_the_selected_photos_into_the_destination_with_the_demo_text()
+        {
+            var source = TestEnvironment.NewFolder();
+            var destination = TestEnvironment.NewFolder();
+            File.Copy(ImageProcessorTests.Portrait, Path.Combine(source, "one.png"));
+            File.Copy(ImageProcessorTests.Portrait, Path.Combine(source, "two.png"));
+            Settings.Default.Path = new Uri(source).AbsoluteUri;
+            Settings.Default.PlaceInSource = false;
+            Settings.Default.Destination = destination;
+            CoreSettings.Default.ProcessingWindowMode = (int)ImageProcessorMode.Never;
+            GuiSettings.Default.ShowProcessingStatistics = false;
+            WindowBootstrapper.Check = form =>
+            {
+                form.MainPanel.Controls.OfType<ImageBrowser>().Single().SelectAllItems();
+                form.RightPanel.Controls.OfType<Button>().Single(b => b.Text == "File").PerformClick();
+                var timer = new Timer { Interval = 200 };
+                var waited = 0;
+                timer.Tick += (s, e) =>
+                {
+                    if (Directory.GetFiles(destination).Length < 2 && (waited += 200) < 60000) return;
+                    timer.Stop();
+                    form.Close();
+                };
+                timer.Start();
+            };
+
+            new Application().Run<WindowBootstrapper>(new string[0]);
+
+            var results = Directory.GetFiles(destination).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+            Assert.Equal(new[] { "one.png", "two.png" }, results);
+            using (var result = new Bitmap(Path.Combine(destination, "one.png")))
+            using (var original = new Bitmap(ImageProcessorTests.Portrait))
+            {
+                Assert.True(result.Width < original.Width);
+                // The demo text runs from the lower left corner to the upper right one.
+                Assert.True(Enumerable.Range(0, result.Width).Count(x => IsDemoRed(result.GetPixel(x, (result.Width - 1 - x) * result.Height / result.Width))) > 5);
+            }
+        }
+
+        private static bool IsDemoRed(Color c) => c.R - c.G > 90 && c.R - c.B > 90;
+
+        [Fact]
+        public void Clipboard_and_twain_take_exactly_one_photo()
+        {
+            var folder = TestEnvironment.NewFolder();
+            var files = new[] { TestEnvironment.NewFile(folder, "a.png"), TestEnvironment.NewFile(folder, "b.png") };
+            var clipboard = new ClipboardCaptureParameters(() => null) { MessagingService = this };
+            clipboard.Prepare(files);
+            Assert.False(clipboard.IsValid);
+            Assert.Equal("Please select a single image.", messages.Last());
+
+            clipboard.Prepare(files.Take(1));
+            Assert.True(clipboard.IsValid);
+
+            var twain = new TwainCaptureParameters { MessagingService = this };
+            twain.Prepare(new[] { folder });
+            Assert.False(twain.IsValid);
+        }
+
+        [Theory]
+        [InlineData(Orientation.UseTag, 6, "top")]
+        [InlineData(Orientation.UseTag, 1, "left")]
+        [InlineData(Orientation.Rotate90Right, 1, "top")]
+        [InlineData(Orientation.Rotate90Left, 1, "bottom")]
+        [InlineData(Orientation.Rotate180, 1, "right")]
+        [InlineData(Orientation.DontRotate, 6, "left")]
+        public void Orientation_turns_the_photo_as_chosen(Orientation orientation, ushort exifOrientation, string redSide)
+        {
+            var folder = TestEnvironment.NewFolder();
+            var picture = Path.Combine(folder, "half.png");
+            using (var half = new Bitmap(40, 20))
+            using (var g = Graphics.FromImage(half))
+            {
+                g.Clear(Color.Blue);
+                g.FillRectangle(Brushes.Red, 0, 0, 10, 20);
+                half.Save(picture);
+            }
+            var file = Path.Combine(folder, "photo.jpg");
+            TestEnvironment.SaveJpegWithExif(picture, file, exifOrientation);
+            Settings.Default.Orientation = orientation;
+
+            using (var photo = new Bitmap(file))
+            {
+                var turned = OrientationPreprocessor.ApplyOrientation(photo);
+                var w = turned.Width;
+                var h = turned.Height;
+                var red = new[] { ("left", new Point(2, h / 2)), ("right", new Point(w - 3, h / 2)), ("top", new Point(w / 2, 2)), ("bottom", new Point(w / 2, h - 3)) }
+                    .Where(side => turned.GetPixel(side.Item2.X, side.Item2.Y).R > 200).Select(side => side.Item1);
+                Assert.Equal(new[] { redSide }, red);
+            }
+        }
+
+        [Fact]
+        public void Dropped_files_are_copied_or_moved_into_the_folder()
+        {
+            var folder = TestEnvironment.NewFolder();
+            var target = Directory.CreateDirectory(Path.Combine(folder, "target")).FullName;
+            var a = TestEnvironment.NewFile(folder, "a.png");
+            var b = TestEnvironment.NewFile(folder, "b.png");
+            var service = new FileSystemService();
+
+            service.DoFileOperation(new[] { a }, target, FileOperation.Copy);
+            service.DoFileOperation(new[] { b }, target, FileOperation.Move);
+
+            Assert.True(File.Exists(a) && File.Exists(Path.Combine(target, "a.png")));
+            Assert.True(!File.Exists(b) && File.Exists(Path.Combine(target, "b.png")));
+        }
+
+        [Theory]
+        [InlineData(OverwriteFile.Ask, true, true)]
+        [InlineData(OverwriteFile.Ask, false, false)]
+        [InlineData(OverwriteFile.Replace, false, true)]
+        [InlineData(OverwriteFile.Skip, true, false)]
+        public void Existing_result_is_replaced_as_the_overwrite_setting_says(OverwriteFile setting, bool userSaysYes, bool replaced)
+        {
+            Settings.Default.Overwrite = (int)setting;
+            answer = userSaysYes;
+            var service = new CapturingService { UIScheduler = Scheduler.Immediate, MessagingService = this };
+            Assert.Equal(replaced, service.ShouldOverwriteFile("/x/result.jpg"));
+        }
+
+        [Fact]
+        public void Batch_counts_results_moves_unprocessed_photos_removes_sources_and_stops_on_cancel()
+        {
+            var folder = TestEnvironment.NewFolder();
+            var unprocessed = Directory.CreateDirectory(Path.Combine(folder, "unprocessed")).FullName;
+            var output = Directory.CreateDirectory(Path.Combine(folder, "out")).FullName;
+            var files = new[] { "ok.png", "noface.png", "ok2.png", "cancel.png", "never.png" }
+                .Select(n => TestEnvironment.NewFile(folder, n)).ToArray();
+            Settings.Default.RemoveToRecycle = false;
+            var fileSystem = new FileSystemService();
+            var target = new DirectoryFileTarget(output) { FileSystemService = fileSystem };
+            var worker = new Worker(new Worker.Parameters(files, target, true, unprocessed, true, false), this, ImageFormatConverter.Default, fileSystem);
+
+            worker.Execute();
+
+            Assert.Equal(2, worker.SuccessCount);
+            Assert.Equal(1, worker.FaceNotFoundCount);
+            Assert.Equal(2, worker.CanceledCount);
+            Assert.Equal(new[] { "ok.png", "ok2.png" }, Directory.GetFiles(output).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(new[] { "cancel.png", "noface.png" }, Directory.GetFiles(unprocessed).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(new[] { "never.png" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void Destination_format_converts_the_result_or_keeps_it()
+        {
+            var file = TestEnvironment.NewFile(TestEnvironment.NewFolder(), "photo.png");
+            Assert.Equal(file, ImageFormatConverter.Default.Convert(file));
+
+            var jpeg = new ImageFormatConverter(ImageFormatConverter.Infos[0]).Convert(file);
+            Assert.Equal(Path.ChangeExtension(file, ".jpg"), jpeg);
+            Assert.False(File.Exists(file));
+            using (var image = Image.FromFile(jpeg))
+            {
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
+            }
+        }
+
+        public ImageProcessorResult Process(FileProcessingContext context)
+        {
+            var name = Path.GetFileNameWithoutExtension(context.SourceFile);
+            var outcome = name.StartsWith("ok") ? ImageProcessingOutcome.Success
+                : name == "noface" ? ImageProcessingOutcome.FaceNotFound
+                : ImageProcessingOutcome.Canceled;
+            return new ImageProcessorResult(null, 96, outcome);
+        }
+
+        public bool Info(string message, bool cancellable = false) => Say(message);
+        public void Error(string message) => Say(message);
+        public void Warn(string message) => Say(message);
+        public void Exclamation(string message) => Say(message);
+        public bool QuestionDialog(string message) => Say(message);
+        public bool ErrorDialog(string message) => Say(message);
+        public bool WarnDialog(string message) => Say(message);
+        public Maybe<string> InputDialog(string title, string description) => Maybe<string>.Nothing;
+        public Maybe<int> NumberInputDialog(string title, string description, int minValue, int maxValue, int value) => Maybe<int>.Nothing;
+
+        private bool Say(string message)
+        {
+            messages.Add(message);
+            return answer;
+        }
+    }
+}
