@@ -10,7 +10,8 @@ namespace ImageProcessorModule
 
     /// <summary>
     /// ID photos: the face is found and the photo cropped around it, with the crop dialog as the
-    /// mode says (Skip offered). With image processing off the photo stays as it is.
+    /// mode says (Skip offered; never in the console program). With image processing off the
+    /// photo stays as it is.
     /// </summary>
     public class IDImageProcessing : IImageProcessorService
     {
@@ -22,6 +23,7 @@ namespace ImageProcessorModule
             {
                 return new ServiceResult(new Bitmap(image), image.HorizontalResolution, ImageProcessingOutcome.Success);
             }
+            if (Mars.Common.AppInfo.IsCli) mode = ImageProcessorMode.Never;
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(sourceFile));
             try
             {
@@ -89,7 +91,7 @@ namespace ImageProcessorModule
             {
                 processor.FaceRectangle = whole;
                 processor.ProcessingResult = ImageProcessorResult.Save;
-                if (mode == ImageProcessorMode.Manual)
+                if (mode == ImageProcessorMode.Manual && !Mars.Common.AppInfo.IsCli)
                 {
                     using (var form = new ImageProcessorForm(processor) { SkipButtonEnabled = true })
                     {

@@ -44,6 +44,7 @@ namespace Mars.inPhoto.Core
             if (applicationInformation.IsCli)
             {
                 console.As<IApplicationStateManager>();
+                builder.RegisterType<Services.ConsoleProgress>().As<Services.IProgressFormService>();
             }
             else
             {

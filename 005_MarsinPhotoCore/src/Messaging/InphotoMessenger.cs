@@ -20,6 +20,7 @@ namespace Mars.inPhoto.Core.Messaging
         private const string IsCliRequest = "ISCLI";
         private const string CommandLineRequest = "CMDLINE ";
         private const int ConnectTimeout = 300;
+        private const string StartedByVariable = "INPHOTO_STARTED_BY";
 
         private readonly ICommandLineMessageDispatcher dispatcher;
         private readonly ApplicationInformation appInfo;
@@ -34,7 +35,12 @@ namespace Mars.inPhoto.Core.Messaging
 
         private string PipeName => "inphoto-" + new string(appInfo.ProductName.Where(char.IsLetterOrDigit).ToArray());
 
-        public bool IsSecondaryInstance() => Request(null) != null;
+        /// <summary>
+        /// A console copy that the running window started (its folder watcher does) runs beside
+        /// it: the window's pipe name, handed down in the environment, tells it so.
+        /// </summary>
+        public bool IsSecondaryInstance() =>
+            !(appInfo.IsCli && Environment.GetEnvironmentVariable(StartedByVariable) == PipeName) && Request(null) != null;
 
         public bool RequestIsCli() => Request(IsCliRequest) == bool.TrueString;
 
@@ -70,6 +76,12 @@ namespace Mars.inPhoto.Core.Messaging
         /// </summary>
         public void Start()
         {
+            // A pipe server of the same name would take the name over from the running copy.
+            if (Request(null) != null)
+            {
+                Log.Info("Messenger is not listening: another copy does");
+                return;
+            }
             NamedPipeServerStream pipe;
             try
             {
@@ -81,6 +93,7 @@ namespace Mars.inPhoto.Core.Messaging
                 return;
             }
             running = true;
+            Environment.SetEnvironmentVariable(StartedByVariable, PipeName);
             listener = new Thread(() => Listen(pipe)) { IsBackground = true, Name = "InphotoMessenger" };
             listener.Start();
         }

@@ -43,6 +43,7 @@ namespace Mars.inPhoto.Core.UI
         public ICommandLineService<CommandLineParameters> CommandLineService { get; set; } = null!;
         public Func<bool, string, IImageSourceConnector> ImageSourceConnectorFactory { get; set; } = null!;
         public ModuleAppSettings[] ModulesSettings { get; set; } = new ModuleAppSettings[0];
+        public IAutoCaptureSource? AutoCaptureSource { get; set; }
         public Func<IOptionsService> OptionsServiceFactory { get; set; } = null!;
         public Func<IHelpService> HelpServiceFactory { get; set; } = null!;
         public Func<IUpdaterService> UpdaterServiceFactory { get; set; } = null!;
@@ -110,8 +111,16 @@ namespace Mars.inPhoto.Core.UI
         {
         }
 
+        /// <summary>
+        /// An auto-capture run shows and selects its source first, for the application to
+        /// process it.
+        /// </summary>
         protected virtual void Started()
         {
+            if (isAutoCaptureMode)
+            {
+                AutoCaptureSource?.Select(CommandLineService.Parameters.Source);
+            }
             UpdateInterface();
             Log.Info("Main form started");
         }
