@@ -77,8 +77,9 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.FolderWatch
         private static string GetCliPath()
         {
             // The CLI is expected beside this assembly with "_CLI" added to its name, e.g.
-            // inphoto.exe gives inphoto_cli.exe; the whole path is lowercased.
-            var abspath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase.ToLower();
+            // inphoto.exe gives inphoto_CLI.exe. The path is taken as it is: file systems that
+            // tell case apart find no lowercased name, and Mono's Uri refuses "file:/..." paths.
+            var abspath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             return new Uri(Path.Combine(Path.GetDirectoryName(abspath), Path.GetFileNameWithoutExtension(abspath) + "_CLI" + Path.GetExtension(abspath))).LocalPath;
         }
 
