@@ -27,10 +27,12 @@ namespace Mars.inPhoto.Core
         private readonly Func<IMainForm> mainFormFactory;
         private readonly Func<IMainFormPresenter> presenterFactory;
         private readonly Func<ConsoleApplication> consoleFactory;
+        private readonly Func<Profiles.IProfilesService> profilesFactory;
 
         public Bootstrapper(ICommandLineService<CommandLineParameters> cmdLine, ApplicationInformation appInfo,
             Lazy<IInphotoMessenger> messenger, UIOptions uiOptions, Func<IMainForm> mainFormFactory,
-            Func<IMainFormPresenter> presenterFactory, Func<ConsoleApplication> consoleFactory)
+            Func<IMainFormPresenter> presenterFactory, Func<ConsoleApplication> consoleFactory,
+            Func<Profiles.IProfilesService> profilesFactory)
         {
             this.cmdLine = cmdLine;
             this.appInfo = appInfo;
@@ -39,6 +41,7 @@ namespace Mars.inPhoto.Core
             this.mainFormFactory = mainFormFactory;
             this.presenterFactory = presenterFactory;
             this.consoleFactory = consoleFactory;
+            this.profilesFactory = profilesFactory;
         }
 
         public void Run()
@@ -74,6 +77,7 @@ namespace Mars.inPhoto.Core
                     consoleFactory().Run(cmdLine.Parameters);
                     return;
                 }
+                ConsoleApplication.ApplyProfile(profilesFactory(), cmdLine.Parameters.Profile);
                 var form = mainFormFactory();
                 presenterFactory().SetMainForm(form);
                 Application.Run((Form)form);

@@ -15,14 +15,35 @@ namespace Mars.inPhoto.Core.Cli
         private readonly Func<bool, string, IImageSourceConnector> connectorFactory;
         private readonly IApplicationController controller;
         private readonly Func<FileCaptureDestination> destinationFactory;
+        private readonly Profiles.IProfilesService profiles;
         private volatile bool exiting;
 
         public ConsoleApplication(Func<bool, string, IImageSourceConnector> connectorFactory,
-            IApplicationController controller, Func<FileCaptureDestination> destinationFactory)
+            IApplicationController controller, Func<FileCaptureDestination> destinationFactory,
+            Profiles.IProfilesService profiles)
         {
             this.connectorFactory = connectorFactory;
             this.controller = controller;
             this.destinationFactory = destinationFactory;
+            this.profiles = profiles;
+        }
+
+        /// <summary>
+        /// The command line's profile (or the one applied last) is applied before the run.
+        /// </summary>
+        public static void ApplyProfile(Profiles.IProfilesService profiles, string name)
+        {
+            if (string.IsNullOrEmpty(name)) return;
+            try
+            {
+                profiles.Apply(name);
+                Log.InfoFormat("Profile applied: {0}", name);
+            }
+            catch (System.IO.IOException e)
+            {
+                Log.Error(e.Message);
+                Console.WriteLine(e.Message);
+            }
         }
 
         public void Run(CommandLineParameters parameters)
@@ -33,6 +54,7 @@ namespace Mars.inPhoto.Core.Cli
                 return;
             }
 
+            ApplyProfile(profiles, parameters.Profile);
             controller.Initialize();
             using (var completed = new ManualResetEventSlim())
             using (controller.CaptureCompleted.Subscribe(_ => completed.Set()))
