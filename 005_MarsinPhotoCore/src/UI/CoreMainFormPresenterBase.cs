@@ -122,6 +122,11 @@ namespace Mars.inPhoto.Core.UI
                 AutoCaptureSource?.Select(CommandLineService.Parameters.Source);
             }
             UpdateInterface();
+            if (!isAutoCaptureMode)
+            {
+                // The automatic update check, once the window shows.
+                UIScheduler.Schedule(() => UpdaterServiceFactory().CheckUpdate(true));
+            }
             Log.Info("Main form started");
         }
 
