@@ -13,9 +13,9 @@ using CoreSettings = Mars.inPhoto.Core.Properties.Settings;
 
 namespace IDPhotoProcessor.Tests
 {
-    public class AdminTests : IMessagingService
+    public class AdminTests
     {
-        private readonly List<string> messages = new List<string>();
+        private readonly TestMessaging messaging = new TestMessaging();
 
         public AdminTests()
         {
@@ -29,14 +29,14 @@ namespace IDPhotoProcessor.Tests
         public void Locking_needs_nothing_and_unlocking_the_right_password()
         {
             var typed = new Queue<string>(new[] { "secret", "secret", "wrong", "secret" });
-            var auth = new AuthorizationService(this) { PasswordPrompt = (title, text) => typed.Dequeue() };
+            var auth = new AuthorizationService(messaging) { PasswordPrompt = (title, text) => typed.Dequeue() };
             auth.ChangePassword();
 
             auth.ToggleLockedMode();
             Assert.True(auth.LockedMode);
             auth.ToggleLockedMode();
             Assert.True(auth.LockedMode);
-            Assert.Equal("The password is wrong.", messages.Last());
+            Assert.Equal("The password is wrong.", messaging.Messages.Last());
             auth.ToggleLockedMode();
             Assert.False(auth.LockedMode);
             Assert.NotEqual("secret", CoreSettings.Default.AdminPassword);
@@ -45,7 +45,7 @@ namespace IDPhotoProcessor.Tests
         [Fact]
         public void Lock_on_exit_locks_the_application_when_it_closes()
         {
-            var auth = new AuthorizationService(this);
+            var auth = new AuthorizationService(messaging);
             auth.HandleApplicationExit();
             Assert.False(auth.LockedMode);
             auth.ToggleLockOnExit();
@@ -68,8 +68,8 @@ namespace IDPhotoProcessor.Tests
                 {
                     server.StandardOutput.ReadLine();
                     CoreSettings.Default.UpdateUrl = url;
-                    new UpdaterService(this).CheckUpdate(false);
-                    Assert.StartsWith(told, messages.Single());
+                    new UpdaterService(messaging).CheckUpdate(false);
+                    Assert.StartsWith(told, messaging.Messages.Single());
                     Assert.NotEqual("", CoreSettings.Default.LastUpdateCheck);
                 }
                 finally
@@ -122,22 +122,6 @@ namespace IDPhotoProcessor.Tests
             PreviewLog.Instance.Info("Queue is {0}", "tested");
             PreviewLog.Instance.Export(file);
             Assert.Contains(File.ReadAllLines(file), l => l.EndsWith("Queue is tested"));
-        }
-
-        public bool Info(string message, bool cancellable = false) => Say(message);
-        public void Error(string message) => Say(message);
-        public void Warn(string message) => Say(message);
-        public void Exclamation(string message) => Say(message);
-        public bool QuestionDialog(string message) => Say(message);
-        public bool ErrorDialog(string message) => Say(message);
-        public bool WarnDialog(string message) => Say(message);
-        public Maybe<string> InputDialog(string title, string description) => Maybe<string>.Nothing;
-        public Maybe<int> NumberInputDialog(string title, string description, int minValue, int maxValue, int value) => Maybe<int>.Nothing;
-
-        private bool Say(string message)
-        {
-            messages.Add(message);
-            return true;
         }
     }
 }

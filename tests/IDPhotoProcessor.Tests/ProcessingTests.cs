@@ -25,10 +25,9 @@ using Settings = Mars.inPhoto.PhotoProcessor.Properties.Settings;
 
 namespace IDPhotoProcessor.Tests
 {
-    public class ProcessingTests : IMessagingService, IImageProcessor
+    public class ProcessingTests : IImageProcessor
     {
-        private readonly System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
-        private bool answer;
+        private readonly TestMessaging messaging = new TestMessaging();
 
         public ProcessingTests()
         {
@@ -85,15 +84,15 @@ namespace IDPhotoProcessor.Tests
         {
             var folder = TestEnvironment.NewFolder();
             var files = new[] { TestEnvironment.NewFile(folder, "a.png"), TestEnvironment.NewFile(folder, "b.png") };
-            var clipboard = new ClipboardCaptureParameters(() => null) { MessagingService = this };
+            var clipboard = new ClipboardCaptureParameters(() => null) { MessagingService = messaging };
             clipboard.Prepare(files);
             Assert.False(clipboard.IsValid);
-            Assert.Equal("Please select a single image.", messages.Last());
+            Assert.Equal("Please select a single image.", messaging.Messages.Last());
 
             clipboard.Prepare(files.Take(1));
             Assert.True(clipboard.IsValid);
 
-            var twain = new TwainCaptureParameters { MessagingService = this };
+            var twain = new TwainCaptureParameters { MessagingService = messaging };
             twain.Prepare(new[] { folder });
             Assert.False(twain.IsValid);
         }
@@ -155,8 +154,8 @@ namespace IDPhotoProcessor.Tests
         public void Existing_result_is_replaced_as_the_overwrite_setting_says(OverwriteFile setting, bool userSaysYes, bool replaced)
         {
             Settings.Default.Overwrite = (int)setting;
-            answer = userSaysYes;
-            var service = new CapturingService { UIScheduler = Scheduler.Immediate, MessagingService = this };
+            messaging.Answer = userSaysYes;
+            var service = new CapturingService { UIScheduler = Scheduler.Immediate, MessagingService = messaging };
             Assert.Equal(replaced, service.ShouldOverwriteFile("/x/result.jpg"));
         }
 
@@ -205,22 +204,6 @@ namespace IDPhotoProcessor.Tests
                 : name == "noface" ? ImageProcessingOutcome.FaceNotFound
                 : ImageProcessingOutcome.Canceled;
             return new ImageProcessorResult(null, 96, outcome);
-        }
-
-        public bool Info(string message, bool cancellable = false) => Say(message);
-        public void Error(string message) => Say(message);
-        public void Warn(string message) => Say(message);
-        public void Exclamation(string message) => Say(message);
-        public bool QuestionDialog(string message) => Say(message);
-        public bool ErrorDialog(string message) => Say(message);
-        public bool WarnDialog(string message) => Say(message);
-        public Maybe<string> InputDialog(string title, string description) => Maybe<string>.Nothing;
-        public Maybe<int> NumberInputDialog(string title, string description, int minValue, int maxValue, int value) => Maybe<int>.Nothing;
-
-        private bool Say(string message)
-        {
-            messages.Add(message);
-            return answer;
         }
     }
 }
