@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Mars.Common.Processing;
 using Mars.Common.Tools;
 using Mars.inPhoto.Core;
+using Mars.inPhoto.Core.CaptureDestinations;
 using Mars.inPhoto.Core.Processing;
 using ImageFormatConverter = Mars.inPhoto.Core.Processing.ImageFormatConverter;
 using Mars.inPhoto.Core.Services;
@@ -80,7 +81,7 @@ namespace IDPhotoProcessor.Tests
         private static bool IsDemoRed(Color c) => c.R - c.G > 90 && c.R - c.B > 90;
 
         [Fact]
-        public void Clipboard_and_twain_take_exactly_one_photo()
+        public void Clipboard_takes_exactly_one_photo_and_puts_it_on_the_clipboard_and_twain_one_photo()
         {
             var folder = TestEnvironment.NewFolder();
             var files = new[] { TestEnvironment.NewFile(folder, "a.png"), TestEnvironment.NewFile(folder, "b.png") };
@@ -89,8 +90,13 @@ namespace IDPhotoProcessor.Tests
             Assert.False(clipboard.IsValid);
             Assert.Equal("Please select a single image.", messaging.Messages.Last());
 
+            var destination = new ClipboardCaptureDestination(Scheduler.Immediate, messaging);
+            clipboard = new ClipboardCaptureParameters(() => new ClipboardFileTarget(destination)) { MessagingService = messaging };
             clipboard.Prepare(files.Take(1));
             Assert.True(clipboard.IsValid);
+            Clipboard.Clear();
+            Assert.True(clipboard.Target.Accept(files[0], files[0]));
+            Assert.True(Clipboard.ContainsImage());
 
             var twain = new TwainCaptureParameters { MessagingService = messaging };
             twain.Prepare(new[] { folder });

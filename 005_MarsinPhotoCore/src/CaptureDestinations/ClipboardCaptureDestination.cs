@@ -41,7 +41,9 @@ namespace Mars.inPhoto.Core.CaptureDestinations
         /// </summary>
         public void SendToClipboard(System.Drawing.Image image)
         {
-            scheduler.ScheduleAndWait(() => { Clipboard.SetImage(image); });
+            // The clipboard gets its own copy: Mono's keeps the image and reads it only when asked,
+            // after the caller has disposed of it.
+            scheduler.ScheduleAndWait(() => { Clipboard.SetImage(new System.Drawing.Bitmap(image)); });
         }
     }
 }
