@@ -314,7 +314,16 @@ namespace Mars.inPhoto.Core.UI
             form.BringToFront();
         });
 
-        public virtual void Capture(string source) => throw new NotImplementedException("G20: processing a source handed over by another copy");
+        /// <summary>
+        /// Another copy was started to process a source: this window shows, selects and
+        /// processes it, and stays open.
+        /// </summary>
+        public virtual void Capture(string source) => OnUIThread(() =>
+        {
+            Activate();
+            AutoCaptureSource?.Select(source);
+            CaptureInCurrentMode();
+        });
 
         public void Shutdown() => OnUIThread(ExitApplication);
 

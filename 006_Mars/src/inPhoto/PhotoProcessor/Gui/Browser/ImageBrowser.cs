@@ -413,7 +413,8 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
 
             fileView.EnsureVisible(itemIndex);
             fileView.SelectedIndices.Clear();
-            fileViewItems[itemIndex].ListViewItem.Selected = true;
+            // By index: Mono's virtual list ignores Selected on an item it has not shown yet.
+            fileView.SelectedIndices.Add(itemIndex);
             fileView.FocusedItem = fileViewItems[itemIndex].ListViewItem;
             fileView.Focus();
         }
