@@ -8,7 +8,7 @@ namespace Mars.inPhoto.Core.Processors
     public class Rotator
     {
         /// <summary>
-        /// A new turned image; Rotation0 gives the image itself.
+        /// Turns the image itself, which keeps its file format, and gives it back.
         /// </summary>
         public Bitmap Rotate(Bitmap bitmap, Rotation rotation)
         {
@@ -27,9 +27,8 @@ namespace Mars.inPhoto.Core.Processors
                 default:
                     return bitmap;
             }
-            var result = new Bitmap(bitmap);
-            result.RotateFlip(flip);
-            return result;
+            bitmap.RotateFlip(flip);
+            return bitmap;
         }
     }
 }
