@@ -69,7 +69,7 @@ namespace IDPhotoProcessor.Tests
         [Fact]
         public void Second_console_program_refuses_to_run_beside_the_first()
         {
-            var data = Prepare(out var source, out _, 12);
+            var data = Prepare(out var source, out _, 40);
             using (var first = StartConsole(data, source))
             {
                 while (!first.StandardOutput.ReadLine().StartsWith("Processing file")) { }
@@ -77,8 +77,7 @@ namespace IDPhotoProcessor.Tests
                 {
                     Assert.Contains("ID Photo Processor CLI is already running. Exiting.", second.StandardOutput.ReadToEnd());
                 }
-                first.StandardOutput.ReadToEnd();
-                first.WaitForExit();
+                first.Kill();
             }
         }
 
