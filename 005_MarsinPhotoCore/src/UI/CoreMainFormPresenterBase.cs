@@ -292,13 +292,15 @@ namespace Mars.inPhoto.Core.UI
 
         public void Exit() => ExitApplication();
 
+        /// <summary>
+        /// Every module's settings, the core's among them.
+        /// </summary>
         private void SaveSettings()
         {
             foreach (var module in ModulesSettings)
             {
                 module.ModuleSettings.Save();
             }
-            Settings.Default.Save();
         }
 
         #endregion
