@@ -11,7 +11,7 @@ namespace ImageProcessorModule
     /// <summary>
     /// ID photos: the face is found and the photo cropped around it, with the crop dialog as the
     /// mode says (Skip offered; never in the console program). With image processing off the
-    /// photo stays as it is.
+    /// photo stays as it is. Every result keeps the photo's own format.
     /// </summary>
     public class IDImageProcessing : IImageProcessorService
     {
@@ -21,7 +21,7 @@ namespace ImageProcessorModule
         {
             if (!CoreSettings.Default.EnableImageProcessing)
             {
-                return new ServiceResult(new Bitmap(image), image.HorizontalResolution, ImageProcessingOutcome.Success);
+                return new ServiceResult(Encode(image, image.RawFormat), image.HorizontalResolution, ImageProcessingOutcome.Success);
             }
             if (Mars.Common.AppInfo.IsCli) mode = ImageProcessorMode.Never;
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(sourceFile));
@@ -43,11 +43,16 @@ namespace ImageProcessorModule
         /// </summary>
         private static Bitmap Load(string file, ImageFormat format)
         {
-            var encoded = new MemoryStream();
             using (var processed = new Bitmap(file))
             {
-                processed.Save(encoded, format);
+                return Encode(processed, format);
             }
+        }
+
+        internal static Bitmap Encode(Image image, ImageFormat format)
+        {
+            var encoded = new MemoryStream();
+            image.Save(encoded, format);
             encoded.Position = 0;
             return new Bitmap(encoded);
         }
@@ -77,7 +82,7 @@ namespace ImageProcessorModule
     }
 
     /// <summary>
-    /// Photos of objects: no face is looked for; the whole photo is the subject, cropped to the
+    /// Photos of objects: no face is used; the whole photo is the subject, cropped to the
     /// ratio and corrected, with the dialog when the mode always shows it.
     /// </summary>
     public class ObjectImageProcessing : IImageProcessorService
@@ -98,7 +103,10 @@ namespace ImageProcessorModule
                         form.ShowDialog();
                     }
                 }
-                return new ServiceResult(processor.CloneProcessedImage(), image.HorizontalResolution, IDImageProcessing.Outcome(processor.ProcessingResult));
+                using (var processed = processor.CloneProcessedImage())
+                {
+                    return new ServiceResult(IDImageProcessing.Encode(processed, image.RawFormat), image.HorizontalResolution, IDImageProcessing.Outcome(processor.ProcessingResult));
+                }
             }
         }
 

@@ -8,6 +8,7 @@ using Emgu.CV.Structure;
 using System.Windows.Forms;
 using System.Drawing;
 using Mars.Common.Processing;
+using CoreSettings = Mars.inPhoto.Core.Properties.Settings;
 
 namespace ImageProcessorModule
 {
@@ -101,8 +102,10 @@ namespace ImageProcessorModule
                 previewImage = realImage;
             }
 
-            // получить все найденные лица
-            faces = FindFaces(calcImage);
+            // получить все найденные лица; with "Find faces" off none is looked for, and the crop
+            // starts from the rectangle used when no face is found.
+            bool findFaces = CoreSettings.Default.EnableFaceDetection;
+            faces = findFaces ? FindFaces(calcImage) : new List<Rectangle>();
             // установить необработанные прямоугольники
             RawRectangles = faces;
             faceRectangle = Rectangle.Empty;
@@ -127,7 +130,7 @@ namespace ImageProcessorModule
                     // below.
                     faceRectangle = TranslateRectangle(calcImage.Size, realImage.Size, faceRectangle);
                 }
-            } else
+            } else if (findFaces)
             {
                 ProcessingResult = ImageProcessorResult.FaceNotFound;
             }

@@ -23,24 +23,19 @@ namespace Mars.inPhoto.Core
         private readonly ICommandLineService<CommandLineParameters> cmdLine;
         private readonly ApplicationInformation appInfo;
         private readonly Lazy<IInphotoMessenger> messenger;
-        private readonly UIOptions uiOptions;
         private readonly Func<IMainForm> mainFormFactory;
         private readonly Func<IMainFormPresenter> presenterFactory;
-        private readonly Func<ConsoleApplication> consoleFactory;
         private readonly Func<Profiles.IProfilesService> profilesFactory;
 
         public Bootstrapper(ICommandLineService<CommandLineParameters> cmdLine, ApplicationInformation appInfo,
-            Lazy<IInphotoMessenger> messenger, UIOptions uiOptions, Func<IMainForm> mainFormFactory,
-            Func<IMainFormPresenter> presenterFactory, Func<ConsoleApplication> consoleFactory,
-            Func<Profiles.IProfilesService> profilesFactory)
+            Lazy<IInphotoMessenger> messenger, Func<IMainForm> mainFormFactory,
+            Func<IMainFormPresenter> presenterFactory, Func<Profiles.IProfilesService> profilesFactory)
         {
             this.cmdLine = cmdLine;
             this.appInfo = appInfo;
             this.messenger = messenger;
-            this.uiOptions = uiOptions;
             this.mainFormFactory = mainFormFactory;
             this.presenterFactory = presenterFactory;
-            this.consoleFactory = consoleFactory;
             this.profilesFactory = profilesFactory;
         }
 
@@ -72,11 +67,6 @@ namespace Mars.inPhoto.Core
                 AppInfo.SerialNumber = (ProtectionStatus.DemoMode ? "DEMO " : string.Empty) + ActivationCheck.SerialNumber;
                 Log.Info(ProtectionStatus.DemoMode ? "Application copy is unregistered." : "Application copy is activated.");
 
-                if (cmdLine.Parameters.Process && !uiOptions.AllowUIwithCli)
-                {
-                    consoleFactory().Run(cmdLine.Parameters);
-                    return;
-                }
                 ConsoleApplication.ApplyProfile(profilesFactory(), cmdLine.Parameters.Profile);
                 var form = mainFormFactory();
                 presenterFactory().SetMainForm(form);

@@ -50,7 +50,6 @@ namespace Mars.inPhoto.Core
             builder.RegisterInstance(new CommandLineArguments(args));
             builder.RegisterInstance(GetAppIcon());
             builder.RegisterInstance(GetModulesSettings());
-            builder.RegisterInstance(new UIOptions(AllowUIwithCli));
             builder.RegisterModule(CreateAppModule());
             foreach (var module in modules)
             {
@@ -62,18 +61,5 @@ namespace Mars.inPhoto.Core
                 container.Resolve<TBootstrapper>().Run();
             }
         }
-    }
-
-    /// <summary>
-    /// Whether the window may open when the program was started with a command line.
-    /// </summary>
-    public class UIOptions
-    {
-        public UIOptions(bool allowUIwithCli)
-        {
-            AllowUIwithCli = allowUIwithCli;
-        }
-
-        public bool AllowUIwithCli { get; }
     }
 }

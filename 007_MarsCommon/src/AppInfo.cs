@@ -11,7 +11,6 @@ namespace Mars.Common
     public enum DeviceType
     {
         Stub,
-        Camera,
         Scanner
     }
 

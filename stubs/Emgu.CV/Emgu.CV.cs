@@ -26,7 +26,6 @@ namespace Emgu.CV.Structure
     public struct MCvAvgComp
     {
         public Rectangle rect;
-        public int neighbors;
     }
 }
 
@@ -34,11 +33,7 @@ namespace Emgu.CV.CvEnum
 {
     public enum HAAR_DETECTION_TYPE
     {
-        DEFAULT = 0,
-        DO_CANNY_PRUNING = 1,
-        SCALE_IMAGE = 2,
-        FIND_BIGGEST_OBJECT = 4,
-        DO_ROUGH_SEARCH = 8
+        DO_CANNY_PRUNING = 1
     }
 }
 
@@ -93,7 +88,6 @@ namespace Emgu.CV
         /// </summary>
         public Rectangle ROI
         {
-            get => roi.IsEmpty ? new Rectangle(0, 0, Mat.Cols, Mat.Rows) : roi;
             set => roi = value.IsEmpty ? Rectangle.Empty : Rectangle.Intersect(value, new Rectangle(0, 0, Mat.Cols, Mat.Rows));
         }
 

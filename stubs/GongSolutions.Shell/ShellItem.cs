@@ -12,17 +12,13 @@ namespace GongSolutions.Shell
 {
     public enum ShellIconType
     {
-        LargeIcon,
-        SmallIcon,
-        ShellIcon
+        LargeIcon
     }
 
     [Flags]
     public enum ShellIconFlags
     {
         Default = 0,
-        OpenIcon = 1,
-        OverlayIndex = 2,
         UseFallbackIcon = 4
     }
 

@@ -9,19 +9,13 @@ namespace System.Windows.Media.Imaging
     [Flags]
     public enum BitmapCreateOptions
     {
-        None = 0,
         PreservePixelFormat = 1,
-        DelayCreation = 2,
-        IgnoreColorProfile = 4,
-        IgnoreImageCache = 8
+        DelayCreation = 2
     }
 
     public enum BitmapCacheOption
     {
-        Default,
-        OnDemand,
-        OnLoad,
-        None
+        Default
     }
 
     public class BitmapImage

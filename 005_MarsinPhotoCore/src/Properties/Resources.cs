@@ -33,10 +33,6 @@ namespace Mars.inPhoto.Core.Properties
         public static string Main_Close => ResourceManager.GetString("Main_Close", Culture);
         public static string DestFormats_As_is => ResourceManager.GetString("DestFormats_As_is", Culture);
         public static string ClipboardCaptureDestination_PasteOriginalImage => ResourceManager.GetString("ClipboardCaptureDestination_PasteOriginalImage", Culture);
-        public static string UpdatePeriod_Never => ResourceManager.GetString("UpdatePeriod_Never", Culture);
-        public static string UpdatePeriod_Daily => ResourceManager.GetString("UpdatePeriod_Daily", Culture);
-        public static string UpdatePeriod_Weekly => ResourceManager.GetString("UpdatePeriod_Weekly", Culture);
-        public static string UpdatePeriod_Monthly => ResourceManager.GetString("UpdatePeriod_Monthly", Culture);
         public static string Options_Title => ResourceManager.GetString("Options_Title", Culture);
         public static string CaptureParameters_NothingSelected => ResourceManager.GetString("CaptureParameters_NothingSelected", Culture);
         public static string Options_Reset => ResourceManager.GetString("Options_Reset", Culture);

@@ -49,7 +49,5 @@ namespace Mars.inPhoto.Core.Services
         void SetProgress(int value);
         void SetProgressLimit(int value);
         void NotifyError();
-        void Paused();
-        void Continue();
     }
 }

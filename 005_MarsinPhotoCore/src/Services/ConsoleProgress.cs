@@ -28,13 +28,5 @@ namespace Mars.inPhoto.Core.Services
         }
 
         public void NotifyError() => Console.WriteLine("Error");
-
-        public void Paused()
-        {
-        }
-
-        public void Continue()
-        {
-        }
     }
 }

@@ -76,6 +76,12 @@ namespace Mars.inPhoto.Core.UI
             var auth = AuthorizationServiceFactory();
             auth.LockedModeChanged.Subscribe(locked => UpdateInterface());
             auth.LockOnExitChanged.Subscribe(lockOnExit => miLockOnExit!.Checked = lockOnExit);
+            form.TrayIcon.Icon = AppIcon;
+            form.TrayIcon.Text = Common.AppInfo.ProductName;
+            form.TrayIcon.DoubleClick += (s, e) => Activate();
+            form.TrayMenu.Items.Add(Common.AppInfo.ProductName, null, (s, e) => Activate());
+            form.TrayMenu.Items.Add(Properties.Resources.Main_MenuExit, null, OnExitClick);
+            form.Resize += (s, e) => HideToTray();
             form.Load += (s, e) => Starting();
             form.Shown += (s, e) =>
             {
@@ -187,15 +193,20 @@ namespace Mars.inPhoto.Core.UI
         #region Interface state
 
         /// <summary>
-        /// Enables what may run now; in locked mode the settings commands stay disabled.
+        /// Enables what may run now; in locked mode the settings and profile commands stay
+        /// disabled, and unlocking gives the profile commands back.
         /// </summary>
         public void UpdateInterface()
         {
             UpdateInterface(!isCapturing.Value);
             var locked = AuthorizationServiceFactory().LockedMode;
+            foreach (var item in new[] { miNewProfile, miUpdateProfile, miProfileManager })
+            {
+                if (item != null) item.Enabled = !locked;
+            }
             if (locked)
             {
-                foreach (var item in new[] { miOptions, miProcessingSettings, miNewProfile, miUpdateProfile, miProfileManager })
+                foreach (var item in new[] { miOptions, miProcessingSettings })
                 {
                     if (item != null) item.Enabled = false;
                 }
@@ -305,11 +316,23 @@ namespace Mars.inPhoto.Core.UI
 
         #endregion
 
+        /// <summary>
+        /// With "Hide to tray" on, the minimized window leaves for the tray icon; Activate brings
+        /// it back.
+        /// </summary>
+        private void HideToTray()
+        {
+            if (!Settings.Default.HideToTray || ((Form)mainForm).WindowState != FormWindowState.Minimized) return;
+            mainForm.Hide();
+            mainForm.TrayIcon.Visible = true;
+        }
+
         #region Messages of other copies
 
         public void Activate() => OnUIThread(() =>
         {
             var form = (Form)mainForm;
+            mainForm.TrayIcon.Visible = false;
             form.Show();
             if (form.WindowState == FormWindowState.Minimized) form.WindowState = FormWindowState.Normal;
             form.Activate();

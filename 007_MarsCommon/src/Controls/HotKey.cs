@@ -1,5 +1,3 @@
-using System.Windows.Forms;
-
 namespace Mars.Common.Controls
 {
     /// <summary>
@@ -7,12 +5,5 @@ namespace Mars.Common.Controls
     /// </summary>
     public class HotKey
     {
-        public HotKey(Keys keys)
-        {
-            Keys = keys;
-        }
-
-        public Keys Keys { get; }
-        public override string ToString() => new KeysConverter().ConvertToString(Keys);
     }
 }

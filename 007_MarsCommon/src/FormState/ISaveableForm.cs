@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace Mars.Common.FormState
@@ -8,7 +7,5 @@ namespace Mars.Common.FormState
     /// </summary>
     public interface ISaveableForm : IWin32Window
     {
-        Rectangle DesktopBounds { get; set; }
-        FormWindowState WindowState { get; set; }
     }
 }
