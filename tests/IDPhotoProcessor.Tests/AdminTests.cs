@@ -4,11 +4,13 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Mars.Common.Tools;
 using Mars.Common.Updates;
 using Mars.inPhoto.Core.Services;
 using Mars.inPhoto.PhotoProcessor.Gui.Browser;
 using Xunit;
+using Application = Mars.inPhoto.PhotoProcessor.Gui.Application;
 using CoreSettings = Mars.inPhoto.Core.Properties.Settings;
 
 namespace IDPhotoProcessor.Tests
@@ -40,6 +42,28 @@ namespace IDPhotoProcessor.Tests
             auth.ToggleLockedMode();
             Assert.False(auth.LockedMode);
             Assert.NotEqual("secret", CoreSettings.Default.AdminPassword);
+        }
+
+        [Fact]
+        public void Unlocking_gives_back_the_profile_commands_that_locking_took()
+        {
+            bool[] locked = null, unlocked = null;
+            WindowBootstrapper.Check = form =>
+            {
+                var admin = form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Admin").DropDownItems.Cast<ToolStripItem>().ToList();
+                bool[] ProfileCommands() => admin.Where(i => i.Text.Contains("rofile")).Select(i => i.Enabled).ToArray();
+                var block = admin.Single(i => i.Text == "Block parameters");
+                block.PerformClick();
+                locked = ProfileCommands();
+                block.PerformClick();
+                unlocked = ProfileCommands();
+                form.Close();
+            };
+
+            new Application().Run<WindowBootstrapper>(new string[0]);
+
+            Assert.Equal(new[] { false, false, false }, locked);
+            Assert.Equal(new[] { true, true, true }, unlocked);
         }
 
         [Fact]

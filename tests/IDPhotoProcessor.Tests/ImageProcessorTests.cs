@@ -5,6 +5,7 @@ using System.Linq;
 using ImageProcessorModule;
 using ImageProcessorMode = Mars.Common.Processing.ImageProcessorMode;
 using Xunit;
+using CoreSettings = Mars.inPhoto.Core.Properties.Settings;
 using ModuleSettings = ImageProcessorModule.Properties.Settings;
 
 namespace IDPhotoProcessor.Tests
@@ -51,6 +52,26 @@ namespace IDPhotoProcessor.Tests
             {
                 Assert.Equal(ImageProcessorResult.FaceNotFound, processor.ProcessingResult);
                 Assert.Equal(new Rectangle(400, 600, 200, 200), processor.FaceRectangle);
+            }
+        }
+
+        [Fact]
+        public void With_find_faces_off_no_face_is_looked_for_and_the_crop_starts_from_the_middle_square()
+        {
+            CoreSettings.Default.EnableFaceDetection = false;
+            try
+            {
+                using (var portrait = new Bitmap(Portrait))
+                using (var processor = new ImageProcessor(portrait))
+                {
+                    Assert.Empty(processor.RawRectangles);
+                    Assert.NotEqual(ImageProcessorResult.FaceNotFound, processor.ProcessingResult);
+                    Assert.Equal(new Rectangle(204, 204, 104, 104), processor.FaceRectangle);
+                }
+            }
+            finally
+            {
+                CoreSettings.Default.EnableFaceDetection = true;
             }
         }
 

@@ -152,6 +152,30 @@ namespace IDPhotoProcessor.Tests
             Assert.True(!File.Exists(b) && File.Exists(Path.Combine(target, "b.png")));
         }
 
+        [Fact]
+        public void Unprocessed_and_object_photo_results_keep_the_photo_format()
+        {
+            var file = TestEnvironment.NewFile(TestEnvironment.NewFolder(), "photo.jpg", 80, 60);
+            CoreSettings.Default.ProcessingWindowMode = (int)ImageProcessorMode.Never;
+            CoreSettings.Default.EnableImageProcessing = false;
+            try
+            {
+                foreach (var service in new IImageProcessorService[] { new ImageProcessorModule.IDImageProcessing(), new ImageProcessorModule.ObjectImageProcessing() })
+                {
+                    var capturing = new CapturingService { UIScheduler = Scheduler.Immediate, AuthService = new AuthorizationService(messaging), ImageProcessorService = () => service };
+                    capturing.Process(new FileProcessingContext(file, file));
+                    using (var image = Image.FromFile(file))
+                    {
+                        Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
+                    }
+                }
+            }
+            finally
+            {
+                CoreSettings.Default.EnableImageProcessing = true;
+            }
+        }
+
         [Theory]
         [InlineData(OverwriteFile.Ask, true, true)]
         [InlineData(OverwriteFile.Ask, false, false)]

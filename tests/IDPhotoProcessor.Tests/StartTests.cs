@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -8,6 +9,7 @@ using Mars.inPhoto.Core.UI;
 using Mars.inPhoto.PhotoProcessor.Gui.Browser;
 using Xunit;
 using Application = Mars.inPhoto.PhotoProcessor.Gui.Application;
+using CoreSettings = Mars.inPhoto.Core.Properties.Settings;
 using Settings = Mars.inPhoto.PhotoProcessor.Properties.Settings;
 
 namespace IDPhotoProcessor.Tests
@@ -69,6 +71,48 @@ namespace IDPhotoProcessor.Tests
             Assert.Equal(new[] { "Twain", "File", "Clipboard", "Processing settings", "Profile", "Close" }, buttons);
             var saved = Mars.Common.Profiles.CoreSettingsProvider.Load(Path.Combine(AppInfo.DataDirectory, "PhotoProcessorGui.config"));
             Assert.Equal("96, 96", saved["ThumbnailSize"]);
+        }
+
+        [Fact]
+        public void Minimizing_hides_to_the_tray_only_with_the_setting_and_the_tray_menu_brings_the_window_back()
+        {
+            var seen = new System.Collections.Generic.List<string>();
+            WindowBootstrapper.Check = form =>
+            {
+                // Minimizing is the window manager's work: each step waits for it.
+                void See() => seen.Add($"{form.WindowState} {form.Visible} {form.TrayIcon.Visible}");
+                var steps = new Action[]
+                {
+                    () => form.WindowState = FormWindowState.Minimized,
+                    () => { See(); form.TrayMenu.Items[0].PerformClick(); },
+                    () => { See(); CoreSettings.Default.HideToTray = false; form.WindowState = FormWindowState.Minimized; },
+                    () => { See(); form.Close(); }
+                };
+                var step = 0;
+                var timer = new Timer { Interval = 700 };
+                timer.Tick += (s, e) =>
+                {
+                    if (step == steps.Length - 1) timer.Stop();
+                    steps[step++]();
+                };
+                timer.Start();
+            };
+            CoreSettings.Default.HideToTray = true;
+
+            using (var windowManager = Process.Start(new ProcessStartInfo("openbox") { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                System.Threading.Thread.Sleep(1000);
+                try
+                {
+                    new Application().Run<WindowBootstrapper>(new string[0]);
+                }
+                finally
+                {
+                    windowManager.Kill();
+                }
+            }
+
+            Assert.Equal(new[] { "Minimized False True", "Normal True False", "Minimized True False" }, seen);
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace Mars.inPhoto.Core.UI
         protected readonly BehaviorSubject<bool> isCapturing = new BehaviorSubject<bool>(false);
         protected IImageSourceConnector imageSourceConnector = null!;
         protected bool isAutoCaptureMode;
+        private bool restoring;
 
         public IScheduler UIScheduler { get; set; } = null!;
         public Icon AppIcon { get; set; } = null!;
@@ -318,11 +319,11 @@ namespace Mars.inPhoto.Core.UI
 
         /// <summary>
         /// With "Hide to tray" on, the minimized window leaves for the tray icon; Activate brings
-        /// it back.
+        /// it back (showing it raises Resize while it is still minimized, which is not a minimize).
         /// </summary>
         private void HideToTray()
         {
-            if (!Settings.Default.HideToTray || ((Form)mainForm).WindowState != FormWindowState.Minimized) return;
+            if (restoring || !Settings.Default.HideToTray || ((Form)mainForm).WindowState != FormWindowState.Minimized) return;
             mainForm.Hide();
             mainForm.TrayIcon.Visible = true;
         }
@@ -333,8 +334,10 @@ namespace Mars.inPhoto.Core.UI
         {
             var form = (Form)mainForm;
             mainForm.TrayIcon.Visible = false;
+            restoring = true;
             form.Show();
             if (form.WindowState == FormWindowState.Minimized) form.WindowState = FormWindowState.Normal;
+            restoring = false;
             form.Activate();
             form.BringToFront();
         });
