@@ -54,9 +54,9 @@ namespace Mars.inPhoto.PhotoProcessor {
 				using(var bitmap = new Bitmap(WorkingFile))
 				using(var result = action.Invoke(bitmap))
 				{
-					// The result is saved in its own RawFormat, not necessarily the format of the
-					// input.
-					result.Save(stream, result.RawFormat);
+					// The result is saved in the input's format: a newly created bitmap has only the
+					// in-memory format, which no encoder writes.
+					result.Save(stream, bitmap.RawFormat);
 				}
 				using(var file = new FileStream(WorkingFile, FileMode.Create))
 				{

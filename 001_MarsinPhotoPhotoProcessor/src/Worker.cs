@@ -241,13 +241,13 @@ namespace Mars.inPhoto.PhotoProcessor
 
             // File.Copy in MoveFile does not overwrite, so an existing destination must be deleted
             // first. A QueryFileOverwrite handler has to opt in, because ShouldOverwrite starts as
-            // false.
+            // false; otherwise the file is skipped.
             if (File.Exists(dest) && ShouldOverwriteFile(dest))
             {
                 DeleteFile(dest);
                 MoveFile(sourceFile, dest);
             }
-            else
+            else if (!File.Exists(dest))
             {
                 MoveFile(sourceFile, dest);
             }
@@ -332,14 +332,16 @@ namespace Mars.inPhoto.PhotoProcessor
 
         bool SendToTarget(FileProcessingContext context)
         {
-            // Any removal of the source happens before the target is asked to accept the working
-            // file.
-            if (parameters.RemoveSource)
+            // The source is removed only once the target has accepted the working file, and is
+            // kept where the target has written the result over it.
+            var sourceWritten = File.GetLastWriteTimeUtc(context.SourceFile);
+            var accepted = parameters.Target.Accept(context.WorkingFile, context.SourceFile);
+            if (accepted && parameters.RemoveSource && File.GetLastWriteTimeUtc(context.SourceFile) == sourceWritten)
             {
                 DeleteFile(context.SourceFile);
             }
 
-            return parameters.Target.Accept(context.WorkingFile, context.SourceFile);
+            return accepted;
         }
 
         void DeleteFile(string path)

@@ -42,33 +42,40 @@ namespace ImageProcessorModule
             // The opened image keeps its file open until disposed, so the result goes to a temp
             // file that is copied over the target afterwards.
             String tmpFileName = Path.GetTempFileName();
-            using (Image image = Image.FromFile(fileName))
+            try
             {
-                foreach (PropertyItem tag in Tags)
+                using (Image image = Image.FromFile(fileName))
                 {
-                    try
+                    foreach (PropertyItem tag in Tags)
                     {
-                        // Items the target rejects are logged and skipped; the rest are still
-                        // written.
-                        image.SetPropertyItem(tag);
+                        try
+                        {
+                            // Items the target rejects are logged and skipped; the rest are still
+                            // written.
+                            image.SetPropertyItem(tag);
+                        }
+                        catch (ArgumentException ex)
+                        {
+                            Log.InfoFormat("Cann't set image property #{0}: {1}", tag.Id, ex.Message);
+                        }
                     }
-                    catch (ArgumentException ex)
+                    // Only the file the tags came from is re-saved in its original format.
+                    if (fileName == sourcefileName)
                     {
-                        Log.InfoFormat("Cann't set image property #{0}: {1}", tag.Id, ex.Message);
+                        image.Save(tmpFileName, sourceFormat);
+                    }
+                    else
+                    {
+                        image.Save(tmpFileName);
                     }
                 }
-                // Only the file the tags came from is re-saved in its original format.
-                if (fileName == sourcefileName)
-                {
-                    image.Save(tmpFileName, sourceFormat);
-                }
-                else
-                {
-                    image.Save(tmpFileName);
-                }
+                File.Copy(tmpFileName, fileName, true);
             }
-            File.Copy(tmpFileName, fileName, true);
-            File.Delete(tmpFileName);
+            finally
+            {
+                // Removed whether or not the rewrite succeeded.
+                File.Delete(tmpFileName);
+            }
         }
     }
 

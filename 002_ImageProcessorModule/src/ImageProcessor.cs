@@ -87,6 +87,7 @@ namespace ImageProcessorModule
             if (realImage.Width > MaxImageWidth)
             {
                 ratio = MaxImageWidth/ (float) realImage.Width;
+                calcImage.Dispose();
                 calcImage = realImage.Resize(ratio);
                 correcCoordinates = true;
             }
@@ -215,6 +216,8 @@ namespace ImageProcessorModule
         {
             if (realImage != null) realImage.Dispose();
             if (sharpedImage != null) sharpedImage.Dispose();
+            // The preview is a copy of its own only when the picture was reduced for it.
+            if (previewImage != null && previewImage != realImage) previewImage.Dispose();
         }
 
         /// <summary>
@@ -232,14 +235,16 @@ namespace ImageProcessorModule
 
         public Bitmap CloneProcessedImage()
         {
-            Image<Bgr, Byte> image = ProcessedImage;
-            if(image == null)
+            using (Image<Bgr, Byte> image = ProcessedImage)
             {
-                return null;
+                if(image == null)
+                {
+                    return null;
+                }
+                var bitmap = image.Bitmap;
+                // The returned bitmap is a clone, which the caller disposes.
+                return bitmap == null ? null : (Bitmap)bitmap.Clone();
             }
-            var bitmap = image.Bitmap;
-            // The returned bitmap is a clone, which the caller disposes.
-            return bitmap == null ? null : (Bitmap)bitmap.Clone();
         }
 
         public Image<Bgr, Byte> PreviewImage
@@ -387,8 +392,10 @@ namespace ImageProcessorModule
                     CvInvoke.cvLUT(result, result, lutm);
                 }
             }
-            result = ApplyResizing(result, preview);
-            return result;
+            Image<Bgr, Byte> resized = ApplyResizing(result, preview);
+            // A resized copy replaces the unresized one, which is released.
+            if (resized != result) result.Dispose();
+            return resized;
         }
 
         private byte[] GetLutForGamma()
@@ -607,7 +614,7 @@ namespace ImageProcessorModule
             // gives an 80x80 minimum.
             newFaceSize = (int)(image.Height*GlobalFaceDetectionConf.MinSize);
 
-            HaarCascade haar = new HaarCascade(xmlFile);
+            using HaarCascade haar = new HaarCascade(xmlFile);
             MCvAvgComp[][] facesDetected = image.DetectHaarCascade(
                 haar,
                 GlobalFaceDetectionConf.ScaleFactor,
@@ -677,7 +684,8 @@ namespace ImageProcessorModule
             // The original is replaced by the processed image; RestoreTags then re-saves it in the
             // original format with the original tags, unless there were none.
             File.Delete(imageName);
-            using (Bitmap bm = new Bitmap(ProcessedImage.Bitmap))
+            using (Image<Bgr, Byte> processed = ProcessedImage)
+            using (Bitmap bm = new Bitmap(processed.Bitmap))
             {
                 bm.Save(imageName);
             }
@@ -695,8 +703,17 @@ namespace ImageProcessorModule
             {
                 processor.Mode = processorMode;
                 processor.SkipButtonEnabled = enableSkipButton;
-                SetAsDefaultPressed += (s, e) => e.ImageProcessor.SaveSettings();
-                processor.ProcessImage();
+                // The handler is removed again, so a press saves once however many files came before.
+                EventHandler<ImageProcessorEventArgs> saveSettings = (s, e) => e.ImageProcessor.SaveSettings();
+                SetAsDefaultPressed += saveSettings;
+                try
+                {
+                    processor.ProcessImage();
+                }
+                finally
+                {
+                    SetAsDefaultPressed -= saveSettings;
+                }
                 return processor.ProcessingResult;
             }
         }

@@ -16,7 +16,7 @@ namespace IDPhotoProcessor.Tests
         [Fact]
         public void Browser_lists_folders_first_then_the_images_the_filter_allows()
         {
-            var folder = TestEnvironment.NewFolder();
+            var folder = Directory.CreateDirectory(Path.Combine(TestEnvironment.NewFolder(), "my photos")).FullName;
             TestEnvironment.NewFile(folder, "a.jpg");
             TestEnvironment.NewFile(folder, "b.png");
             File.WriteAllText(Path.Combine(folder, "c.txt"), "text");
@@ -35,6 +35,12 @@ namespace IDPhotoProcessor.Tests
                 Assert.Equal(new[] { "z-sub", "a.jpg" }, names);
                 Assert.Equal("a.jpg", Path.GetFileName(browser.SelectedItemForStatus.ImagePath));
                 Assert.Equal(new Size(8, 6), browser.SelectedItemForStatus.ImageSize);
+                Assert.Equal(folder, browser.AbsolutePath);
+
+                // A name typed for an empty folder selects nothing.
+                browser.Navigate(Path.Combine(folder, "z-sub"));
+                browser.SelectFileByName("a.jpg");
+                Assert.Empty(browser.SelectedItems);
             }
         }
 

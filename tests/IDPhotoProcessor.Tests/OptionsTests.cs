@@ -106,6 +106,13 @@ namespace IDPhotoProcessor.Tests
                 page.SaveToSettings();
                 Assert.Equal(1, other.resets);
                 Assert.Equal(other.Name, CoreSettings.Default.ImageProcessingType);
+
+                // A stored name that no processing type has selects the first, which processing uses.
+                CoreSettings.Default.ImageProcessingType = "unknown";
+                page.LoadFromSettings();
+                page.Reset();
+                page.SaveToSettings();
+                Assert.Equal(Name, CoreSettings.Default.ImageProcessingType);
             }
         }
 

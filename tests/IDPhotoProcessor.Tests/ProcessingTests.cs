@@ -3,6 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using System.Windows.Forms;
 using Mars.Common.Processing;
 using Mars.Common.Tools;
@@ -26,9 +28,10 @@ using Settings = Mars.inPhoto.PhotoProcessor.Properties.Settings;
 
 namespace IDPhotoProcessor.Tests
 {
-    public class ProcessingTests : IImageProcessor
+    public class ProcessingTests : IImageProcessor, ICapturingServiceUI, IProgressFormService
     {
         private readonly TestMessaging messaging = new TestMessaging();
+        private readonly System.Collections.Concurrent.ConcurrentQueue<string> progressCalls = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
         public ProcessingTests()
         {
@@ -174,6 +177,13 @@ namespace IDPhotoProcessor.Tests
             {
                 CoreSettings.Default.EnableImageProcessing = true;
             }
+
+            // A turn that hands back a new bitmap is written in the photo's format too.
+            new FileProcessingContext(file, file).Apply(bitmap => new Bitmap(bitmap));
+            using (var image = Image.FromFile(file))
+            {
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
+            }
         }
 
         [Theory]
@@ -210,6 +220,61 @@ namespace IDPhotoProcessor.Tests
             Assert.Equal(new[] { "ok.png", "ok2.png" }, Directory.GetFiles(output).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Equal(new[] { "cancel.png", "noface.png" }, Directory.GetFiles(unprocessed).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Equal(new[] { "never.png" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+
+            // A result the target refuses keeps its source, which joins the unprocessed ones; an
+            // unprocessed photo whose name is taken there is skipped and stays.
+            var refused = TestEnvironment.NewFile(folder, "ok3.png");
+            File.WriteAllText(Path.Combine(output, "ok3.png"), "older result");
+            var noface = TestEnvironment.NewFile(folder, "noface.png");
+            target.UI = this;
+            worker = new Worker(new Worker.Parameters(new[] { refused, noface }, target, true, unprocessed, true, false), this, ImageFormatConverter.Default, fileSystem);
+            var errors = 0;
+            worker.FileError += (s, e) => errors++;
+
+            worker.Execute();
+
+            Assert.Equal(0, errors);
+            Assert.Equal(1, worker.CanceledCount);
+            Assert.Equal(1, worker.FaceNotFoundCount);
+            Assert.True(File.Exists(Path.Combine(unprocessed, "ok3.png")));
+            Assert.True(File.Exists(noface));
+        }
+
+        public bool ShouldOverwriteFile(string filePath) => false;
+
+        [Fact]
+        public void Progress_form_and_file_errors_are_handled_on_the_UI_thread()
+        {
+            GuiSettings.Default.ShowProcessingStatistics = false;
+            using (var ui = new EventLoopScheduler(start => new System.Threading.Thread(start) { Name = "ui", IsBackground = true }))
+            {
+                var service = new CapturingService { UIScheduler = ui, MessagingService = messaging, ProgressForm = this, FileSystem = new FileSystemService() };
+                var completed = service.Completed.Take(1).ToTask();
+                service.Capture(new[] { "/nonexistent/photo.png" }, new DirectoryFileTarget(TestEnvironment.NewFolder()));
+                Assert.True(completed.Wait(30000));
+            }
+            Assert.Contains("NotifyError ui", progressCalls);
+            Assert.All(progressCalls.Where(c => !c.StartsWith("Set") && !c.StartsWith("Show")), c => Assert.EndsWith(" ui", c));
+        }
+
+        public event EventHandler Canceled = (s, e) => { };
+        public void Show() => progressCalls.Enqueue("Show");
+        public void Hide() => progressCalls.Enqueue("Hide " + System.Threading.Thread.CurrentThread.Name);
+        public void SetText(string text) => progressCalls.Enqueue("SetText");
+        public void SetProgress(int value) => progressCalls.Enqueue("SetProgress");
+        public void SetProgressLimit(int value) => progressCalls.Enqueue("SetProgressLimit");
+        public void NotifyError() => progressCalls.Enqueue("NotifyError " + System.Threading.Thread.CurrentThread.Name);
+
+        [Fact]
+        public void Progress_form_made_off_the_UI_thread_is_ready_at_once()
+        {
+            using (var owner = new Form())
+            {
+                Assert.NotEqual(IntPtr.Zero, owner.Handle);
+                var made = System.Threading.Tasks.Task.Run(() => new ProgressFormService(owner, new BusyIndicatorService()).SetText("1 of 2"));
+                while (!made.IsCompleted) System.Windows.Forms.Application.DoEvents();
+                made.Wait();
+            }
         }
 
         [Fact]

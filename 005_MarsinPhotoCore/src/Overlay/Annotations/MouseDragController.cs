@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace Mars.inPhoto.Core.Overlay.Annotations
@@ -88,7 +89,10 @@ namespace Mars.inPhoto.Core.Overlay.Annotations
 			Point previous = start;
 			// TakeUntil ends the move stream on the first left release, whose completion then
 			// calls completed exactly once per drag.
+			// Throttle answers on a timer thread, so the moves are handed back to the thread that
+			// pressed the button, where the drag callbacks touch the control.
 			mouseMove.Throttle(period)
+				.ObserveOn(SynchronizationContext.Current)
 				.TakeUntil(mouseUp)
 				.Subscribe(current =>
 				{

@@ -236,7 +236,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
         /// </summary>
         private void ExportPreviewLog()
         {
-            var dlg = new SaveFileDialog
+            using var dlg = new SaveFileDialog
             {
                 CheckPathExists = true
             };

@@ -31,8 +31,8 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
 
         public string AbsolutePath
         {
-            // A file URI taken from the selected folder becomes a full local path.
-            get { return System.IO.Path.GetFullPath(new Uri(Path).AbsolutePath); }
+            // A file URI taken from the selected folder becomes a full local path, unescaped.
+            get { return System.IO.Path.GetFullPath(new Uri(Path).LocalPath); }
         }
 
         public FileViewItem SelectedItemForStatus
@@ -410,6 +410,8 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
                             .Where(item => item.ListViewItem.Text.Equals(name, StringComparison.InvariantCultureIgnoreCase))
                             .Select(item => fileViewItems.IndexOf(item))
                             .FirstOrDefault();
+            // An empty folder has no item to select.
+            if (fileViewItems.Count == 0) return;
 
             fileView.EnsureVisible(itemIndex);
             fileView.SelectedIndices.Clear();
@@ -515,8 +517,8 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
         /// </summary>
         private bool ImageFilter(ShellItem item)
         {
-            string extension = System.IO.Path.GetExtension(item.FileSystemPath);
-            return !item.IsFileSystem || item.IsFolder || itemFilter.IsExtensionAllowed(extension);
+            // The path is read only for file-system items: other items may have none.
+            return !item.IsFileSystem || item.IsFolder || itemFilter.IsExtensionAllowed(System.IO.Path.GetExtension(item.FileSystemPath));
         }
 
         private void ApplyExtensionsFilter()

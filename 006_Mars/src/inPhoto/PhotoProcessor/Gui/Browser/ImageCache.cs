@@ -74,7 +74,6 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
               {
                 if (shellItem.IsFolder)
                 {
-                  imageList.AddImage(key, Resources.Folder);
                   entry.ImageIndex = AddImage(key, Resources.Folder);
                 }
                 else if (IsImage(shellItem.FileSystemPath))

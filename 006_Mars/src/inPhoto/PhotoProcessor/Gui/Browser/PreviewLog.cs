@@ -76,10 +76,10 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
 
             public void IconAddedToCache(string key, int index, Icon icon)
             {
-                // ToBitmap creates a new bitmap for each call, even though the entry does not keep
-                // it.
-                var entry = new LogEntry("Icon added to cache", key, index, icon.ToBitmap());
-                AddEntry(entry);
+                // ToBitmap creates a new bitmap for each call; the entry does not keep it, so it is
+                // released here.
+                using (var bitmap = icon.ToBitmap())
+                    AddEntry(new LogEntry("Icon added to cache", key, index, bitmap));
             }
 
             private void AddEntry(LogEntry entry)

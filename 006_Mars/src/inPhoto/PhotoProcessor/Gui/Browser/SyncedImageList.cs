@@ -36,11 +36,14 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
     }
 
     /// <summary>
-    /// The action runs inline on the calling thread.
+    /// The action runs inline on the calling thread, one caller at a time.
     /// </summary>
     public void Sync(Action action)
     {
-      action();
+      lock (sync)
+      {
+        action();
+      }
     }
 
     public bool ContainsKey(string key)

@@ -203,10 +203,10 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
                 // The item's image size is fitted into the list's image size; the shell is asked
                 // for exactly that size, and the rectangle's position is where it is drawn.
                 var stretchingrectangle = ResizingUtils.StretchTo(item.ImageSize, ImageSize);
-                var createdThumbNail = ThumbnailCreator.GetThumbNail(item.ShellItem, stretchingrectangle.Size);
                 // A null thumbnail makes DrawImage throw ArgumentNullException, which the general
                 // handler below turns into a null result.
-                stretchedImage = StretchImage( createdThumbNail, stretchingrectangle);
+                using (var createdThumbNail = ThumbnailCreator.GetThumbNail(item.ShellItem, stretchingrectangle.Size))
+                    stretchedImage = StretchImage( createdThumbNail, stretchingrectangle);
             }
             catch (System.UnauthorizedAccessException ex)
             {

@@ -36,12 +36,16 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.FolderWatch
             }
 
             Log.DebugFormat("WATCHER: Queued for processing: {0}", path);
-            this.queue.Add(path, this.cts.Token);
             // A consumer starts only when this add made the queue non-empty and no earlier
-            // consumer is running; otherwise the running loop picks the item up.
-            if (this.queue.Count == 1 && this.currentTask.IsCompleted)
+            // consumer is running; otherwise the running loop picks the item up. Two senders at
+            // once take turns, so one of them sees the count of one.
+            lock (this.queue)
             {
-                this.currentTask = Task.Factory.StartNew(this.ProcessQueue, TaskCreationOptions.LongRunning);
+                this.queue.Add(path, this.cts.Token);
+                if (this.queue.Count == 1 && this.currentTask.IsCompleted)
+                {
+                    this.currentTask = Task.Factory.StartNew(this.ProcessQueue, TaskCreationOptions.LongRunning);
+                }
             }
         }
 
@@ -71,7 +75,8 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.FolderWatch
             var argument = "/process /source=\"" + (path ?? string.Empty).Replace("\"", "\\\"") + "\"";
             var info = new System.Diagnostics.ProcessStartInfo(cliPath, argument) { UseShellExecute = false };
             // Blocking until the CLI exits is what keeps processing to one image at a time.
-            System.Diagnostics.Process.Start(info).WaitForExit();
+            using (var process = System.Diagnostics.Process.Start(info))
+                process.WaitForExit();
         }
 
         private static string GetCliPath()

@@ -167,7 +167,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Options
 		
 		private void SelectDestination()
 		{
-			FolderBrowserDialog fd = new FolderBrowserDialog
+			using FolderBrowserDialog fd = new FolderBrowserDialog
 			{
 				SelectedPath = txtDestination.Text
 			};
@@ -177,7 +177,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Options
 
         private void SelectUnprocessedDestination()
         {
-            FolderBrowserDialog fd = new FolderBrowserDialog
+            using FolderBrowserDialog fd = new FolderBrowserDialog
             {
                 SelectedPath = txtUnprocessedDestination.Text
             };

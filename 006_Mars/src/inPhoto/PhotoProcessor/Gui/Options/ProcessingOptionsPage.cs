@@ -123,8 +123,9 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Options
 
             var processingName = Settings.Default.ImageProcessingType;
             // Matching is by Name. If two services share a name, SingleOrDefault throws. If none
-            // match, the result is null and the selector is left without a selection.
-            var processingType = cmbProcessingType.Items.Cast<IImageProcessorService>().SingleOrDefault(c => c.Name == processingName);
+            // match, the first is selected, the one processing then uses.
+            var processingType = cmbProcessingType.Items.Cast<IImageProcessorService>().SingleOrDefault(c => c.Name == processingName)
+                                 ?? cmbProcessingType.Items.Cast<IImageProcessorService>().FirstOrDefault();
 
             cmbProcessingType.SelectedItem = processingType;
 

@@ -84,8 +84,12 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Services
 
 		void OnCompleted( bool success, int filesCount, Worker worker )
 		{
-			ProgressForm.Hide();
-			ShowReport( success, filesCount, worker );
+			// The form and the report belong to the UI thread; the batch's task waits for them.
+			Observable.Start( () =>
+			{
+				ProgressForm.Hide();
+				ShowReport( success, filesCount, worker );
+			}, UIScheduler ).First();
 			completed.OnNext( success ? CaptureResult.Success : CaptureResult.Failure );
 		}
 
@@ -142,17 +146,22 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Services
 			};
 			worker.FileError += ( o, args ) =>
 			{
-				ProgressForm.NotifyError();
-				var msg = string.Format( Resources.FileProcessingError, args.FileName ) + "\n\n" + args.Error;
-				// Declining the error dialog sets Cancel so the worker stops the batch.
-				if( !MessagingService.ErrorDialog( msg ) )
+				// Must use synchronous call here
+				Observable.Start( () =>
 				{
-					args.Cancel = true;
-				}
+					ProgressForm.NotifyError();
+					var msg = string.Format( Resources.FileProcessingError, args.FileName ) + "\n\n" + args.Error;
+					// Declining the error dialog sets Cancel so the worker stops the batch.
+					if( !MessagingService.ErrorDialog( msg ) )
+					{
+						args.Cancel = true;
+					}
+				}, UIScheduler ).First();
 			};
 			worker.ProcessingError += ( o, args ) =>
 			{
-				MessagingService.Exclamation( Resources.ProcessingError + "\n\n" + args.Data );
+				// Must use synchronous call here
+				Observable.Start( () => MessagingService.Exclamation( Resources.ProcessingError + "\n\n" + args.Data ), UIScheduler ).First();
 			};
 			worker.Completed += ( o, args ) =>
 			{

@@ -16,13 +16,13 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Services
 
 		/// <summary>
 		/// The setup touches the owner's handle and creates controls, so it runs on the owner's UI
-		/// thread; from another thread it is queued there.
+		/// thread; from another thread it runs there and is waited for.
 		/// </summary>
 		public ProgressFormService( Form owner, IBusyIndicatorService busyIndicator)
 		{
 			if( owner.InvokeRequired )
 			{
-				owner.BeginInvoke( (Action)(() => { DoCtor( owner, busyIndicator ); }) );
+				owner.Invoke( (Action)(() => { DoCtor( owner, busyIndicator ); }) );
 			}
 			else
 			{
