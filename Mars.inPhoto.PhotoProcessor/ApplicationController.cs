@@ -58,7 +58,7 @@ namespace Mars.inPhoto.PhotoProcessor {
             }
         }
 
-        private Parameters.ICaptureParameters PrepareCaptureParameters(ICaptureDestination destination)
+        private ICaptureParameters PrepareCaptureParameters(ICaptureDestination destination)
         {
             return CaptureParametersFactory.Create(destination, currentSource.Sources);
         }

@@ -25,7 +25,7 @@ namespace Mars.inPhoto.PhotoProcessor {
 
 		public override string ToString()
 		{
-			return $"{Name}";
+			return Name;
 		}
 	}
 }

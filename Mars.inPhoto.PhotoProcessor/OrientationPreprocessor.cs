@@ -18,8 +18,7 @@ namespace Mars.inPhoto.PhotoProcessor {
             // the result on the next call.
             switch (Settings.Default.Orientation) {
                 case Orientation.UseExifTag:
-                    var rotation = ReadRotation(bitmap);
-                    return rotator.Rotate(bitmap, rotation);
+                    return rotator.Rotate(bitmap, ReadRotation(bitmap));
                 case Orientation.Rotate90:
                     return rotator.Rotate(bitmap, Rotation90);
                 case Orientation.Rotate180:

@@ -150,7 +150,7 @@ namespace Mars.inPhoto.PhotoProcessor
             context.Apply(OrientationPreprocessor.ApplyOrientation);
         }
 
-        private void ApplyCompressionStategy(FileProcessingContext context)
+        private void ApplyCompressionStrategy(FileProcessingContext context)
         {
             if (!Settings.Default.LimitImageSize && Settings.Default.ImageCompression == 0) {
                 return; // we dont have to apply compression stategy

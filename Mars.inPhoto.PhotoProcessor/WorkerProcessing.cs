@@ -23,7 +23,7 @@ namespace Mars.inPhoto.PhotoProcessor
 
             context.Apply(converter.Convert);
             context.ApplyInplace(new ResolutionFixer(result).FixDpi);
-            ApplyCompressionStategy(context);
+            ApplyCompressionStrategy(context);
             OnPostProcess(context);
             ProceedWithProcessedFile(context, result);
             return CaptureResult.Success;

@@ -29,7 +29,7 @@ namespace Mars.inPhoto.PhotoProcessor.Targets {
 		{
 			// This uses the global Core setting instead of asking the user.
 			var cannotStoreWorkingFile = !Core.Properties.Settings.Default.OverwriteExistingImage;
-			if(cannotStoreWorkingFile == true)
+			if(cannotStoreWorkingFile)
 			{
 				Log.ErrorFormat("Can not save processed image. File already exists: {0}", destPath);
 				return false;

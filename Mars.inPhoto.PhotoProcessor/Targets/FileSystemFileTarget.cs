@@ -1,4 +1,5 @@
 using System.IO;
+using Mars.Common.Logging;
 using Mars.inPhoto.Core;
 using static System.Console;
 
@@ -12,25 +13,25 @@ namespace Mars.inPhoto.PhotoProcessor.Targets {
 			var destPath = GetTargetPath(filePath, sourceFile);
 			// An existing destination is deleted before the move, because the move would otherwise
 			// fail.
-			if(File.Exists(destPath) == true)
+			if(File.Exists(destPath))
 			{
-				if(ShouldOverwriteFile(destPath) == false)
+				if(!ShouldOverwriteFile(destPath))
 				{
 					WriteLine("\tSkipped. Destination already exists: {0}", destPath);
-					Mars.Common.Logging.Log.InfoFormat("Skipped. Destination already exists: {0}", destPath);
+					Log.InfoFormat("Skipped. Destination already exists: {0}", destPath);
 					return false;
 				}
 				FileSystemService.DeleteFile(destPath);
 			}
 			// The move consumes the working file; a false return leaves it in place.
-			if(FileSystemService.MoveFile(filePath, destPath) == false)
+			if(!FileSystemService.MoveFile(filePath, destPath))
 			{
 				WriteLine("\tFailed to save to: {0}", destPath);
-				Mars.Common.Logging.Log.InfoFormat("Failed to save to: {0}", destPath);
+				Log.InfoFormat("Failed to save to: {0}", destPath);
 				return false;
 			}
 			WriteLine("\tSaved to: {0}", destPath);
-			Mars.Common.Logging.Log.InfoFormat("Saved to: {0}", destPath);
+			Log.InfoFormat("Saved to: {0}", destPath);
 			return true;
 		}
 
