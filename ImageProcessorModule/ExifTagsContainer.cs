@@ -12,7 +12,7 @@ namespace ImageProcessorModule
     /// </summary>
     public class ExifTagsContainer
     {
-        private string sourcefileName;
+        private string sourceFileName;
         private ImageFormat sourceFormat;
         public PropertyItem[] Tags { get; private set; }
 
@@ -23,12 +23,12 @@ namespace ImageProcessorModule
                 Tags = image.PropertyItems;
                 sourceFormat = image.RawFormat;
             }
-            sourcefileName = fileName;
+            sourceFileName = fileName;
         }
 
         public void RestoreTags()
         {
-            RestoreTags(sourcefileName);
+            RestoreTags(sourceFileName);
         }
 
         public void RestoreTags(string fileName)
@@ -60,7 +60,7 @@ namespace ImageProcessorModule
                         }
                     }
                     // Only the file the tags came from is re-saved in its original format.
-                    if (fileName == sourcefileName)
+                    if (fileName == sourceFileName)
                     {
                         image.Save(tmpFileName, sourceFormat);
                     }

@@ -29,7 +29,7 @@ namespace ImageProcessorModule
         private readonly ExifTagsContainer tagsContainer = new ExifTagsContainer();
         private Image<Bgr, Byte> realImage;
         private Image<Bgr, Byte> previewImage;
-        private Image<Bgr, Byte> sharpedImage;
+        private Image<Bgr, Byte> sharpenedImage;
         private List<Rectangle> faces;
         private readonly string imageName;
         private bool notFit = false;
@@ -80,7 +80,7 @@ namespace ImageProcessorModule
             realImage = new Image<Bgr, Byte>(image);
             Image<Bgr, Byte> calcImage = realImage.Clone();
             // оптимизация вычислений, при изменении изображения будет (возможно) потеряно лицо.
-            bool correcCoordinates = false;
+            bool correctCoordinates = false;
             float ratio;
             // Detection runs on a copy at most 300 px wide: a 1200 px wide picture is scaled by
             // 0.25, and its faces are later scaled back by 4.
@@ -89,7 +89,7 @@ namespace ImageProcessorModule
                 ratio = MaxImageWidth/ (float) realImage.Width;
                 calcImage.Dispose();
                 calcImage = realImage.Resize(ratio);
-                correcCoordinates = true;
+                correctCoordinates = true;
             }
             // жесткое сжатие для preview
             if (realImage.Width > MaxPreviewImageWidth)
@@ -115,17 +115,17 @@ namespace ImageProcessorModule
             {
                 // The topmost face (smallest Y) is chosen, then narrowed to the innermost
                 // rectangle nested inside it.
-                int paleFaceNum = 0;
+                int topFaceIndex = 0;
                 for (int i = 0; i < faces.Count; i++)
                 {
-                    if (faces[i].Y < faces[paleFaceNum].Y)
+                    if (faces[i].Y < faces[topFaceIndex].Y)
                     {
-                        paleFaceNum = i;
+                        topFaceIndex = i;
                     }
                 }
-                faceRectangle = GetDeepestRectangle(faces.ToArray(), faces[paleFaceNum]);
+                faceRectangle = GetDeepestRectangle(faces.ToArray(), faces[topFaceIndex]);
 
-                if (correcCoordinates)
+                if (correctCoordinates)
                 {
                     // Only the chosen rectangle is scaled here; the list is scaled separately
                     // below.
@@ -215,7 +215,7 @@ namespace ImageProcessorModule
         public void Dispose()
         {
             if (realImage != null) realImage.Dispose();
-            if (sharpedImage != null) sharpedImage.Dispose();
+            if (sharpenedImage != null) sharpenedImage.Dispose();
             // The preview is a copy of its own only when the picture was reduced for it.
             if (previewImage != null && previewImage != realImage) previewImage.Dispose();
         }
@@ -377,7 +377,7 @@ namespace ImageProcessorModule
             ApplyCrop(preview);
             byte[] lutForBrightnessAndContrast = GetLutForBrightnessAndContrast();
             byte[] lutForGamma = GetLutForGamma();
-            Image<Bgr, Byte> result = sharpedImage.Copy();
+            Image<Bgr, Byte> result = sharpenedImage.Copy();
             using (Matrix<byte> lutm = new Matrix<byte>(lutForGamma))
             {
                 if (Gamma != 1.0f)
@@ -400,18 +400,18 @@ namespace ImageProcessorModule
 
         private byte[] GetLutForGamma()
         {
-            byte[] a = new byte[256];
+            byte[] lut = new byte[256];
             for (int i = 0; i < 256; i++)
             {
                 // Output is 255 * (i/255)^(1/Gamma), rounded; with Gamma 2, input 64 maps to 128.
-                a[i] = (byte)Math.Min(255, (int)(255.0 * Math.Pow(i / 255f, 1f / Gamma) + 0.5));
+                lut[i] = (byte)Math.Min(255, (int)(255.0 * Math.Pow(i / 255f, 1f / Gamma) + 0.5));
             }
-            return a;
+            return lut;
         }
 
         private byte[] GetLutForBrightnessAndContrast()
         {
-            byte[] a = new byte[256];
+            byte[] lut = new byte[256];
             double slope;
             double offset;
             // Positive contrast stretches around mid-grey: Contrast 50 and Brightness 0 give slope
@@ -426,21 +426,19 @@ namespace ImageProcessorModule
             {
                 // Zero or negative contrast compresses toward mid-grey: Contrast -50 gives slope
                 // 128/255 and offset 64, mapping 0 to 64 and 255 to 192.
-                double inverse;
-                inverse = -128.0f * Contrast / 100;
+                double inverse = -128.0f * Contrast / 100;
                 slope = (256.0 - (inverse * 2)) / 255.0;
                 offset = slope * Brightness + inverse;
             }
             for (int i = 0; i < 256; i++)
             {
-                int k;
-                k = (int)Math.Round(slope * i + offset);
+                int k = (int)Math.Round(slope * i + offset);
                 // Clamped to 0..255 before the byte cast.
                 k = Math.Max(0, k);
                 k = Math.Min(255, k);
-                a[i] = (byte)k;
+                lut[i] = (byte)k;
             }
-            return a;
+            return lut;
         }
 
         private void ApplyCrop(bool preview)
@@ -454,19 +452,19 @@ namespace ImageProcessorModule
                     // here.
                     cropRect = TranslateRectangle(realImage.Size, previewImage.Size, CropRectangle);
                 }
-                sharpedImage.ROI = cropRect;
+                sharpenedImage.ROI = cropRect;
             } 
         }
 
 
         private void ApplySharpness(bool preview)
         {
-            if (sharpedImage != null)
+            if (sharpenedImage != null)
             {
-                sharpedImage.Dispose();
+                sharpenedImage.Dispose();
             }
             // A fresh copy every call keeps sharpening from piling up across calls.
-            sharpedImage = preview ? previewImage.Copy() : realImage.Copy();
+            sharpenedImage = preview ? previewImage.Copy() : realImage.Copy();
             ConvolutionKernelF kernel = new ConvolutionKernelF(
                                                 new float[,] { 
                                                     { -0.06f, -0.06f, -0.06f },
@@ -479,9 +477,9 @@ namespace ImageProcessorModule
             // each Sharpness step applies it once more, and zero or less means none.
             for (int i = 0; i < Sharpness; i++)
             {
-                CvInvoke.cvFilter2D(sharpedImage, sharpedImage, kernel, kernel.Center);
+                CvInvoke.cvFilter2D(sharpenedImage, sharpenedImage, kernel, kernel.Center);
             }
-            sharpedImage.ROI = Rectangle.Empty;
+            sharpenedImage.ROI = Rectangle.Empty;
         }
 
         private Image<Bgr, Byte> ApplyResizing(Image<Bgr, Byte> image, bool preview)
@@ -523,14 +521,14 @@ namespace ImageProcessorModule
                 // With cropping off the whole picture is used and NotFit keeps its previous value.
                 return new Rectangle(new Point(0, 0), realImage.Size);
             }
-            Point absolutOffset = new Point(0, 0);
+            Point absoluteOffset = new Point(0, 0);
             Size imageSize = realImage.Size;
             var calcRect = (RectangleF)faceRectangle;
             notFit = false;
 
-            if (calcRect == ((RectangleF)Rectangle.Empty))
+            if (calcRect == RectangleF.Empty)
             {
-                return new Rectangle(absolutOffset, imageSize);
+                return new Rectangle(absoluteOffset, imageSize);
             }
             
             // calculate delta rectangle to satisfy user ratio
@@ -557,10 +555,10 @@ namespace ImageProcessorModule
 
             calcRect = Rectangle.Round(calcRect);
             // Touching an edge counts as not fitting, as does crossing it.
-            if (calcRect.Y <= absolutOffset.Y ||
-                calcRect.X <= absolutOffset.X ||
-                calcRect.Right >= absolutOffset.X + imageSize.Width ||
-                calcRect.Bottom >= absolutOffset.Y + imageSize.Height)
+            if (calcRect.Y <= absoluteOffset.Y ||
+                calcRect.X <= absoluteOffset.X ||
+                calcRect.Right >= absoluteOffset.X + imageSize.Width ||
+                calcRect.Bottom >= absoluteOffset.Y + imageSize.Height)
             {
                 notFit = true;
             }
@@ -580,14 +578,14 @@ namespace ImageProcessorModule
             }
             // Overshoot past the right and bottom edges is measured before the crop is moved off
             // the left and top edges, and both moves are then applied.
-            float offsetX = (calcRect.Right - (absolutOffset.X + imageSize.Width));
-            float offsetY = (calcRect.Bottom - (absolutOffset.Y + imageSize.Height));
+            float offsetX = (calcRect.Right - (absoluteOffset.X + imageSize.Width));
+            float offsetY = (calcRect.Bottom - (absoluteOffset.Y + imageSize.Height));
             // отрицательные значения не интересуют
             if (offsetX < 0) offsetX = 0;
             if (offsetY < 0) offsetY = 0;
             // сначала сдвинуть к началу кординат
-            float calcShiftX = absolutOffset.X - calcRect.X;
-            float calcShiftY = absolutOffset.Y - calcRect.Y;
+            float calcShiftX = absoluteOffset.X - calcRect.X;
+            float calcShiftY = absoluteOffset.Y - calcRect.Y;
             if (calcShiftX < 0) calcShiftX = 0;
             if (calcShiftY < 0) calcShiftY = 0;
             calcRect.Offset(calcShiftX, calcShiftY);
@@ -609,10 +607,9 @@ namespace ImageProcessorModule
             // FaceDetectData.xml in the application folder.
             string appBase = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
             string xmlFile = GlobalFaceDetectionConf.XmlFilePath ?? Path.Combine(appBase, "FaceDetectData.xml");
-            int newFaceSize;
             // MinSize is a fraction of the detection image height: 0.2 on a 400 px high image
             // gives an 80x80 minimum.
-            newFaceSize = (int)(image.Height*GlobalFaceDetectionConf.MinSize);
+            int newFaceSize = (int)(image.Height*GlobalFaceDetectionConf.MinSize);
 
             using HaarCascade haar = new HaarCascade(xmlFile);
             MCvAvgComp[][] facesDetected = image.DetectHaarCascade(
@@ -638,9 +635,9 @@ namespace ImageProcessorModule
         /// </summary>
         public static Rectangle TranslateRectangle(Size srcSize, Size destSize, Rectangle rectangle)
         {
-            RectangleF result = (RectangleF)rectangle;
-            float widthRatio = (float)destSize.Width / (float)srcSize.Width;
-            float heightRatio = (float)destSize.Height / (float)srcSize.Height;
+            RectangleF result = rectangle;
+            float widthRatio = (float)destSize.Width / srcSize.Width;
+            float heightRatio = (float)destSize.Height / srcSize.Height;
 
             result.Width = result.Width * widthRatio;
             result.Height = result.Height * heightRatio;
