@@ -7,7 +7,6 @@ namespace Mars.inPhoto.Core.CaptureDestinations
     using Common.Logging;
     using Common.Tools;
     using Services;
-    using Mars.inPhoto.Core.CaptureDestinations;
     using Mars.inPhoto.Core.Messaging.Twain;
     using Properties;
     using Processing;

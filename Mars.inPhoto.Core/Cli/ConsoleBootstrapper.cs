@@ -54,7 +54,7 @@ namespace Mars.inPhoto.Core.Cli
                 {
                     // A second console copy is refused outright; only a windowed copy gets asked
                     // to shut down.
-                    if (IsMasterIsCli())
+                    if (IsMasterCli())
                     {
                         var message = string.Format("{0} CLI is already running. Exiting.", AppInfo.ProductName);
                         Log.Error(message);
@@ -143,7 +143,7 @@ namespace Mars.inPhoto.Core.Cli
 
             while (DateTime.Now < timeout)
             {
-                if (IsAlreadyRunning() == false)
+                if (!IsAlreadyRunning())
                 {
                     // Once the other copy is gone, waits half a second before continuing.
                     System.Threading.Thread.Sleep(500);
@@ -245,7 +245,7 @@ namespace Mars.inPhoto.Core.Cli
             return messenger.Value.IsSecondaryInstance();
         }
 
-        private bool IsMasterIsCli()
+        private bool IsMasterCli()
         {
             return messenger.Value.RequestIsCli();
         }

@@ -3,7 +3,6 @@ namespace Mars.inPhoto.Core.Options
     using System;
     using Common;
     using Common.Options;
-    using Mars.Common.Options;
 
     /// <summary>
     /// Builds the options dialog from filtered pages. Show returns the dialog result.
