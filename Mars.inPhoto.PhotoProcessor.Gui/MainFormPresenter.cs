@@ -36,13 +36,13 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
         private const ThumbnailMode NoThumbnailMode = ThumbnailMode.TextOnly;
 
         private ImageBrowser? browser;
-        private MenuItemAdapter? miUseOrientaionTag;
+        private MenuItemAdapter? miUseOrientationTag;
         private MenuItemAdapter? miRotate90Left;
         private MenuItemAdapter? miRotate180;
         private MenuItemAdapter? miRotate90Right;
         private MenuItemAdapter? miRotateNone;
         private MenuItemAdapter? menuActions;
-        private MenuItemAdapter? contexMenuActions;
+        private MenuItemAdapter? contextMenuActions;
         private MenuItemAdapter? cmiCaptureToTwain;
         private MenuItemAdapter? cmiCaptureToFile;
         private MenuItemAdapter? cmiCaptureToClipboard;
@@ -128,7 +128,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
                     new MenuItemAdapter(MyResources.Main_SelectAll, null, (s, e) => SelectAll()){ ShortcutKeys = Keys.Control | Keys.A },
                     new MenuItemSeparator(),
                     (miSmallIcons = new MenuItemAdapter(MyResources.Thumbnails_Small, null, (s, e) => SetImageSize(ThumbnailSize.Small))),
-                    (miMediumIcons = new MenuItemAdapter(MyResources.Thumbnails_Medium, null, (s, e) => SetImageSize(ThumbnailSize.Meduim))),
+                    (miMediumIcons = new MenuItemAdapter(MyResources.Thumbnails_Medium, null, (s, e) => SetImageSize(ThumbnailSize.Medium))),
                     (miLargeIcons = new MenuItemAdapter(MyResources.Thumbnails_Large, null, (s, e) => SetImageSize(ThumbnailSize.Large))),
                     new MenuItemSeparator(),
                     (miNoThumbnails = new MenuItemAdapter(MyResources.Main_DisableThumbnails, null, (s, e) => ToggleThumbnailsDisplay())),
@@ -152,7 +152,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
                     {
                         Items =
                         {
-                            (miUseOrientaionTag = new MenuItemAdapter(MyResources.Preprocess_UseOrientationTag, null, (s, e) => SetOrientation(inPhoto.PhotoProcessor.Parameters.Orientation.UseTag)) 
+                            (miUseOrientationTag = new MenuItemAdapter(MyResources.Preprocess_UseOrientationTag, null, (s, e) => SetOrientation(inPhoto.PhotoProcessor.Parameters.Orientation.UseTag)) 
                             {
                                 Checked = Settings.Default.Orientation == inPhoto.PhotoProcessor.Parameters.Orientation.UseTag
                             }),
@@ -186,7 +186,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
             miAdminPassword = new MenuItemAdapter(CoreResources.Main_Password, CoreResources.AdminPasswordImage, (s, e) => ChangePassword());
             // The export item and its separator appear only when preview logging is enabled at the
             // time the menu is built.
-            if (inPhoto.PhotoProcessor.Gui.Browser.PreviewLog.IsEnabled)
+            if (PreviewLog.IsEnabled)
             {
                 menuAdmin.Items.Add(new MenuItemAdapter(MyResources.Main_ExportPreviewLog, null, (s, e) => ExportPreviewLog()));
                 menuAdmin.Items.Add(new MenuItemSeparator());
@@ -242,7 +242,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
             };
             if (dlg.ShowDialog(mainForm) == DialogResult.OK)
             {
-                inPhoto.PhotoProcessor.Gui.Browser.PreviewLog.Instance.Export(dlg.FileName);
+                PreviewLog.Instance.Export(dlg.FileName);
             }
         }
 
@@ -272,17 +272,17 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
                 (cmiCaptureToFile = new MenuItemAdapter(MyResources.Main_ProcessToFile, null, (s, e) => CaptureToFile()) { ShortcutKeys = Keys.F5 }),
                 (cmiCaptureToClipboard = new MenuItemAdapter(MyResources.Main_ProcessToClipboard, null, (s, e) => CaptureToClipboard()) { ShortcutKeys = Keys.F6 }),
                 new MenuItemSeparator(),
-                (contexMenuActions = new MenuItemAdapter(MyResources.Main_MenuActions)),
+                (contextMenuActions = new MenuItemAdapter(MyResources.Main_MenuActions)),
                 new MenuItemSeparator(),
                 (cmiShowProperties = new MenuItemAdapter(MyResources.Main_MenuProperties, null, (s, e) => ShowItemProperties()))
             };
 
             // The context menu's Actions submenu is refilled on every opening of the whole context
             // menu.
-            var mainMenu = new ContextMenuStrip();
-            mainMenu.Opening += (s, e) => FillActionsMenu(contexMenuActions);
-            mainMenu.Items.AddRange(menuItems.Select(c => c.GetToolStripItem()).ToArray());
-            return mainMenu;
+            var contextMenu = new ContextMenuStrip();
+            contextMenu.Opening += (s, e) => FillActionsMenu(contextMenuActions);
+            contextMenu.Items.AddRange(menuItems.Select(c => c.GetToolStripItem()).ToArray());
+            return contextMenu;
         }
 
         /// <summary>
@@ -490,7 +490,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
             Size size = GuiSettings.Default.ThumbnailSize;
             if (size.IsEmpty)
             {
-                size = ThumbnailSize.Meduim;
+                size = ThumbnailSize.Medium;
             }
 
             return size;
@@ -505,7 +505,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
         {
             browser!.ImageSize = imageSize;
             miSmallIcons!.Checked = browser.ImageSize == ThumbnailSize.Small;
-            miMediumIcons!.Checked = browser.ImageSize == ThumbnailSize.Meduim;
+            miMediumIcons!.Checked = browser.ImageSize == ThumbnailSize.Medium;
             miLargeIcons!.Checked = browser.ImageSize == ThumbnailSize.Large;
 
             GuiSettings.Default.ThumbnailSize = browser.ImageSize;
@@ -533,9 +533,9 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
         {
             browser!.ThumbnailMode = thumbnailMode;
 
-            var menuEnabled = thumbnailMode == ThumbnailMode.TextOnly;
-            miNoThumbnails!.Checked = menuEnabled;
-            GuiSettings.Default.DisableThumbnails = menuEnabled;
+            var thumbnailsDisabled = thumbnailMode == ThumbnailMode.TextOnly;
+            miNoThumbnails!.Checked = thumbnailsDisabled;
+            GuiSettings.Default.DisableThumbnails = thumbnailsDisabled;
         }
 
         #endregion
@@ -571,7 +571,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
             Settings.Default.Orientation = orientation;
             Settings.Default.Save();
 
-            miUseOrientaionTag!.Checked = Settings.Default.Orientation == inPhoto.PhotoProcessor.Parameters.Orientation.UseTag;
+            miUseOrientationTag!.Checked = Settings.Default.Orientation == inPhoto.PhotoProcessor.Parameters.Orientation.UseTag;
             miRotate90Left!.Checked = Settings.Default.Orientation == inPhoto.PhotoProcessor.Parameters.Orientation.Rotate90Left;
             miRotate90Right!.Checked = Settings.Default.Orientation == inPhoto.PhotoProcessor.Parameters.Orientation.Rotate90Right;
             miRotate180!.Checked = Settings.Default.Orientation == inPhoto.PhotoProcessor.Parameters.Orientation.Rotate180;
@@ -585,7 +585,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
         /// </summary>
         protected override void CaptureImage(ICaptureDestination destination)
         {
-            var captureCompleteTimer = false;
+            var captureStarted = false;
             try
             {
                 OnCaptureBefore();
@@ -599,12 +599,12 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
                 // Set just before Capture so that an exception thrown by Capture itself still
                 // skips OnCaptureAfter here; the flag marks that the completion path now owns the
                 // restore.
-                captureCompleteTimer = true;
+                captureStarted = true;
                 CapturingService.Capture(parameters.Files, parameters.Target);
             }
             finally
             {
-                if (!captureCompleteTimer)
+                if (!captureStarted)
                 {
                     OnCaptureAfter();
                 }

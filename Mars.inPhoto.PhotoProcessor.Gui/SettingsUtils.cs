@@ -1,3 +1,5 @@
+using Mars.inPhoto.PhotoProcessor.Properties;
+
 namespace Mars.inPhoto.PhotoProcessor.Gui
 {
 	public static class SettingsUtils
@@ -8,9 +10,9 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
 		/// </summary>
 		public static string GetDestinationDirectory(string sourcePath)
 		{
-			return global::Mars.inPhoto.PhotoProcessor.Properties.Settings.Default.PlaceInSource
+			return Settings.Default.PlaceInSource
 				       ? sourcePath
-				       : global::Mars.inPhoto.PhotoProcessor.Properties.Settings.Default.Destination;
+				       : Settings.Default.Destination;
 		}
 	}
 }

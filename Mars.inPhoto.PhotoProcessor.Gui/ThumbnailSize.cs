@@ -8,7 +8,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui
 	public static class ThumbnailSize
 	{
 		public static readonly Size Small  = new Size(48, 48);
-		public static readonly Size Meduim = new Size(96, 96);
+		public static readonly Size Medium = new Size(96, 96);
 		public static readonly Size Large  = new Size(128, 128);
 	}
 }

@@ -187,8 +187,8 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
         {
             const int shiftModifier = 4;
             // Mono's drag events leave Shift out of KeyState: the keyboard's state tells it.
-            var isSifted = (shiftModifier & e.KeyState) == shiftModifier || (ModifierKeys & Keys.Shift) == Keys.Shift;
-            e.Effect = isSifted ? DragDropEffects.Move : DragDropEffects.Copy;
+            var isShifted = (shiftModifier & e.KeyState) == shiftModifier || (ModifierKeys & Keys.Shift) == Keys.Shift;
+            e.Effect = isShifted ? DragDropEffects.Move : DragDropEffects.Copy;
         }
 
         /// <summary>
@@ -426,7 +426,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
             // The selected indices are boxed here, so LastOrDefault gives null when nothing is
             // selected, which is not the same as index 0. The last selected index decides which
             // item is shown in the status.
-            var last = fileView.SelectedIndices.Cast<object>().Select(index => index)
+            var last = fileView.SelectedIndices.Cast<object>()
                                .LastOrDefault();
 
             return last == null ? null : fileViewItems[(int)last];

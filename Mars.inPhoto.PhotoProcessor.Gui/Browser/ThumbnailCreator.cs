@@ -75,7 +75,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
       catch (Exception ex)
       {
         Log.ErrorFormat("ERROR: cann't create thumbnail bitmap for {0} :", shellItem.DisplayName);
-        Log.ErrorFormat("\t{0}", (object) ex.ToString());
+        Log.ErrorFormat("\t{0}", ex.ToString());
       }
 
       Marshal.Release(ptr);

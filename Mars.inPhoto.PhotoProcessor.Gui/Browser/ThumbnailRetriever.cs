@@ -202,11 +202,11 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
             {
                 // The item's image size is fitted into the list's image size; the shell is asked
                 // for exactly that size, and the rectangle's position is where it is drawn.
-                var stretchingrectangle = ResizingUtils.StretchTo(item.ImageSize, ImageSize);
+                var stretchingRectangle = ResizingUtils.StretchTo(item.ImageSize, ImageSize);
                 // A null thumbnail makes DrawImage throw ArgumentNullException, which the general
                 // handler below turns into a null result.
-                using (var createdThumbNail = ThumbnailCreator.GetThumbNail(item.ShellItem, stretchingrectangle.Size))
-                    stretchedImage = StretchImage( createdThumbNail, stretchingrectangle);
+                using (var createdThumbNail = ThumbnailCreator.GetThumbNail(item.ShellItem, stretchingRectangle.Size))
+                    stretchedImage = StretchImage( createdThumbNail, stretchingRectangle);
             }
             catch (System.UnauthorizedAccessException ex)
             {

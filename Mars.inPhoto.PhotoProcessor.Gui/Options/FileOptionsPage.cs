@@ -118,9 +118,9 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Options
 			// Index 0 is always the "as is" entry, and the extensions follow in order. The saved
 			// DestinationFormat is an index into this list, so reordering it changes what stored
 			// values mean.
-			var izlist = new List<string>() { Core.Properties.Resources.DestFormats_As_is };
-            izlist.AddRange(ImageFormatConverter.DestExtensions);
-			cmbDestFormat.Items.AddRange(izlist.ToArray());
+			var formats = new List<string>() { Core.Properties.Resources.DestFormats_As_is };
+            formats.AddRange(ImageFormatConverter.DestExtensions);
+			cmbDestFormat.Items.AddRange(formats.ToArray());
 		}
 
         public bool PlaceInSource

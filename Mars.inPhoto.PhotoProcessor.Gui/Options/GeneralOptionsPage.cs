@@ -79,7 +79,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Options
 
             // -1 marks that the stored period was not found. In that case the selection stays
             // wherever the binding put it.
-            int lastIndex = -1;
+            int selectedIndex = -1;
 
             for (var i = 0; i < cbUpdatesPeriod.Items.Count; i++)
             {
@@ -89,13 +89,13 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Options
                 // The update period lives in the Mars.Common settings store, not the Core store
                 // used above. SaveToSettings writes it back to the same place.
                 if (item.EnumParameter != Mars.Common.Properties.Settings.Default.UpdatePeriod) continue;
-                lastIndex = i;
+                selectedIndex = i;
                 break;
             }
 
-            if (lastIndex > -1)
+            if (selectedIndex > -1)
             {
-                cbUpdatesPeriod.SelectedIndex = lastIndex;
+                cbUpdatesPeriod.SelectedIndex = selectedIndex;
             }
         }
 
