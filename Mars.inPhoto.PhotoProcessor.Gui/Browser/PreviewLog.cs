@@ -54,8 +54,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
 
                 public void WriteTo(TextWriter writer)
                 {
-                    var text = ToString();
-                    writer.WriteLine(text);
+                    writer.WriteLine(ToString());
                 }
 
                 public override string ToString()
@@ -92,34 +91,29 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
 
             public void ImageAddedToCache(string key, int index, Image image)
             {
-                var entry = new LogEntry("Image added to cache", key, index, image);
-                AddEntry(entry);
+                AddEntry(new LogEntry("Image added to cache", key, index, image));
             }
 
             public void ThumbnailCached(string key, int index, Image image)
             {
-                var entry = new LogEntry("Image thumbnail cached", key, index, image);
-                AddEntry(entry);
+                AddEntry(new LogEntry("Image thumbnail cached", key, index, image));
             }
 
             public void ThumbnailRejected(string key, int index, Image image, int rejectedIndex)
             {
-                var entry = new LogEntry(string.Format("WARN: Image thumbnail rejected index: {0}", rejectedIndex), key, index, image);
-                AddEntry(entry);
+                AddEntry(new LogEntry(string.Format("WARN: Image thumbnail rejected index: {0}", rejectedIndex), key, index, image));
             }
 
             public void Warning(string format, params object[] args)
             {
                 // The prefix becomes part of the format string, so braces in format are
                 // interpreted and must match args.
-                var entry = new LogEntry(string.Format("WARN: " + format, args));
-                AddEntry(entry);
+                AddEntry(new LogEntry(string.Format("WARN: " + format, args)));
             }
 
             public void Info(string format, params object[] args)
             {
-                var entry = new LogEntry(string.Format(format, args));
-                AddEntry(entry);
+                AddEntry(new LogEntry(string.Format(format, args)));
             }
 
             /// <summary>
