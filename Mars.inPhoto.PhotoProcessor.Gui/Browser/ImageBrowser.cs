@@ -204,8 +204,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
             var item = fileView.GetItemAt(clientPoint.X, clientPoint.Y);
             if (item != null)
             {
-                var itemIndex = item.Index;
-                var fileViewItem = fileViewItems[itemIndex];
+                var fileViewItem = fileViewItems[item.Index];
                 if (!fileViewItem.ShellItem.IsFileSystem) return;
 
                 if (Directory.Exists(fileViewItem.ShellItem.FileSystemPath))
@@ -486,8 +485,7 @@ namespace Mars.inPhoto.PhotoProcessor.Gui.Browser
 
         public void Navigate(string path)
         {
-            var shellItem = GetShellItem(path);
-            Navigate(shellItem);
+            Navigate(GetShellItem(path));
         }
 
         public void Start()
